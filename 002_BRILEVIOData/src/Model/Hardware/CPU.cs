@@ -1,0 +1,11 @@
+namespace BRILEVIO.Data.Model.Hardware
+{
+    /// <summary>
+    /// Empty internal type with only a default constructor; it holds no state.
+    /// </summary>
+    class CPU
+    {
+        public CPU()
+        { }
+    }
+}

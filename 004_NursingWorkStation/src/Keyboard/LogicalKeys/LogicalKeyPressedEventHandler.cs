@@ -1,0 +1,7 @@
+namespace NursingWorkStation.Keyboard.LogicalKeys
+{
+    /// <summary>
+    /// Raised through ILogicalKey.LogicalKeyPressed.
+    /// </summary>
+    public delegate void LogicalKeyPressedEventHandler(object sender, LogicalKeyEventArgs e);
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace NursingWorkStation.Keyboard.LogicalKeys
+{
+    /// <summary>
+    /// Behaves exactly as MultiCharacterKey; only the type differs.
+    /// </summary>
+    public class ShiftSensitiveKey : MultiCharacterKey
+    {
+        #region Constructors
+
+        public ShiftSensitiveKey(VirtualKeyCode keyCode, IList<string> keyDisplays)
+            : base(keyCode, keyDisplays)
+        {
+        }
+
+        #endregion Constructors
+    }
+}

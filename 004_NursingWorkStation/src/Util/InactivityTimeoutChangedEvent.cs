@@ -1,0 +1,14 @@
+namespace NursingWorkStation.Util
+{
+    public class InactivityTimeoutChangedEvent
+    {
+        public InactivityTimeoutChangedEvent(InactivityTimeoutModes inactivityTimeoutMode, int customMinutes)
+        {
+            InactivityTimeoutMode = inactivityTimeoutMode;
+            CustomMinutes = customMinutes;
+        }
+
+        public InactivityTimeoutModes InactivityTimeoutMode { get; set; }
+        public int CustomMinutes { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace NursingWorkStation.Util
+{
+    public class PatientUpdatedEvent
+    {
+        public PatientUpdatedEvent()
+        {
+        }
+    }
+}
