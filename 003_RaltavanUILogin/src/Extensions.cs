@@ -25,7 +25,7 @@ namespace Raltavan.UI.Login
                         // set first.
                         uiElement.Focusable = true;
                         uiElement.Focus();
-                        Keyboard.Focus(uiElement);
+                        System.Windows.Input.Keyboard.Focus(uiElement);
                     }), System.Windows.Threading.DispatcherPriority.Render);
         }
         /// <summary>

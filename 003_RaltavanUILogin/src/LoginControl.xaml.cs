@@ -331,7 +331,7 @@ namespace Raltavan.UI.Login
                 KeyboardTypes.Password,
                 this.Password.Password,
                 this.m_LabelDictionary[LoginFieldLabelName.Password],
-                this.MaximumPasswordLength);
+                this.MaximumPasswordLength, "");
 
             if (!keyTextResult.WasCancelled)
             {
@@ -348,7 +348,7 @@ namespace Raltavan.UI.Login
                 KeyboardTypes.Standard,
                 this.UserId.Text,
                 this.m_LabelDictionary[LoginFieldLabelName.UserId],
-                this.MaximumUserIdLength);
+                this.MaximumUserIdLength, "");
 
             if (!keyTextResult.WasCancelled)
             {
@@ -381,7 +381,7 @@ namespace Raltavan.UI.Login
                 KeyboardTypes.Password,
                 this.NewPassword.Password,
                 this.m_LabelDictionary[LoginFieldLabelName.NewPassword],
-                this.MaximumPasswordLength);
+                this.MaximumPasswordLength, "");
 
             if (!keyTextResult.WasCancelled)
             {
@@ -397,7 +397,7 @@ namespace Raltavan.UI.Login
                 KeyboardTypes.Password,
                 this.ConfirmPassword.Password,
                 this.m_LabelDictionary[LoginFieldLabelName.ConfirmPassword],
-                this.MaximumPasswordLength);
+                this.MaximumPasswordLength, "");
 
             if (!keyTextResult.WasCancelled)
             {

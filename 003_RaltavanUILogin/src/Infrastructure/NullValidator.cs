@@ -1,3 +1,5 @@
+using FluentValidation.Results;
+
 namespace Raltavan.UI.Login.Infrastructure
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using FluentValidation.Results;
 using Raltavan.UI.Login.Infrastructure;
 using Raltavan.UI.Login.Keyboard.Controls;
 

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
-using Raltavan.UI.Login.Base;
 using Raltavan.UI.Login.Keyboard.LogicalKeys;
 
 namespace Raltavan.UI.Login.Keyboard.Controls

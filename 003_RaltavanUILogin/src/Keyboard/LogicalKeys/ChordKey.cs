@@ -15,6 +15,15 @@ namespace Raltavan.UI.Login.Keyboard.LogicalKeys
         #region Constructors
 
         /// <summary>
+        /// Single codes are wrapped in one-item lists, so every overload ends in the list
+        /// constructor.
+        /// </summary>
+        public ChordKey(string displayName, VirtualKeyCode modifierKey, VirtualKeyCode key)
+            : this(displayName, new List<VirtualKeyCode> { modifierKey }, new List<VirtualKeyCode> { key })
+        {
+        }
+
+        /// <summary>
         /// The single key is wrapped in a one-element list.
         /// </summary>
         public ChordKey(string displayName, IList<VirtualKeyCode> modifierKeys, VirtualKeyCode key)

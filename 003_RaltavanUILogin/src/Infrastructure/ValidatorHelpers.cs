@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using FluentValidation.Results;
 
-namespace NursingWorkStation.Util
+namespace Raltavan.UI.Login.Infrastructure
 {
     public static class ValidatorHelpers
     {

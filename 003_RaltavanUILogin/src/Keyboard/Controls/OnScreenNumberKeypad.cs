@@ -1,0 +1,38 @@
+using System.Collections.ObjectModel;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
+
+namespace Raltavan.UI.Login.Keyboard.Controls
+{
+    /// <summary>
+    /// Keypad of the Numbers Only keyboard: digits, minus and point, with Bksp, Clear, Cancel and
+    /// Enter down the right-hand column.
+    /// </summary>
+    public class OnScreenNumberKeypad : UniformOnScreenKeyboard
+    {
+        public OnScreenNumberKeypad()
+        {
+            Keys = new ObservableCollection<OnScreenKey>
+                {
+                    new OnScreenKey {GridRow = 0, GridColumn = 0, Key = new VirtualKey(VirtualKeyCode.Character, "7")},
+                    new OnScreenKey {GridRow = 0, GridColumn = 1, Key = new VirtualKey(VirtualKeyCode.Character, "8")},
+                    new OnScreenKey {GridRow = 0, GridColumn = 2, Key = new VirtualKey(VirtualKeyCode.Character, "9")},
+                    new OnScreenKey {GridRow = 0, GridColumn = 3, Key = new VirtualKey(VirtualKeyCode.Backspace, "Bksp")},
+
+                    new OnScreenKey {GridRow = 1, GridColumn = 0, Key = new VirtualKey(VirtualKeyCode.Character, "4")},
+                    new OnScreenKey {GridRow = 1, GridColumn = 1, Key = new VirtualKey(VirtualKeyCode.Character, "5")},
+                    new OnScreenKey {GridRow = 1, GridColumn = 2, Key = new VirtualKey(VirtualKeyCode.Character, "6")},
+                    new OnScreenKey {GridRow = 1, GridColumn = 3, Key = new VirtualKey(VirtualKeyCode.Clear, "Clear")},
+
+                    new OnScreenKey {GridRow = 2, GridColumn = 0, Key = new VirtualKey(VirtualKeyCode.Character, "1")},
+                    new OnScreenKey {GridRow = 2, GridColumn = 1, Key = new VirtualKey(VirtualKeyCode.Character, "2")},
+                    new OnScreenKey {GridRow = 2, GridColumn = 2, Key = new VirtualKey(VirtualKeyCode.Character, "3")},
+                    new OnScreenKey {GridRow = 2, GridColumn = 3, Key = new VirtualKey(VirtualKeyCode.Cancel, "Cancel")},
+
+                    new OnScreenKey {GridRow = 3, GridColumn = 0, Key = new VirtualKey(VirtualKeyCode.Character, "-")},
+                    new OnScreenKey {GridRow = 3, GridColumn = 1, Key = new VirtualKey(VirtualKeyCode.Character, "0")},
+                    new OnScreenKey {GridRow = 3, GridColumn = 2, Key = new VirtualKey(VirtualKeyCode.Character, ".")},
+                    new OnScreenKey {GridRow = 3, GridColumn = 3, Key = new VirtualKey(VirtualKeyCode.Return, "Enter")}
+                };
+        }
+    }
+}
