@@ -136,9 +136,22 @@ namespace BRILEVIO.Data
         DispenseClosedVisit = 105,
         WasteCloseVisit = 106,
         ReturnCloseVisit = 107,
+        WastedWithAdministration = 108,
+        WastedWithoutAdministration = 109,
         ActivePharmacyCheck = 157,
         RecalledPharmacyCheck = 158,
         UsedPharmacyCheck = 159,
+        RECS_STOCK_ADJ = 161,
+        MED_ALT_MANUAL_REVW_PND = 162,
+        MED_ALT_SUGG_REVW_PND = 163,
+        MED_ALT_APRV = 164,
+        MED_ALT_DENIED = 165,
+        MNL_RESOL_REVW_PND = 166,
+        MNL_RESOL_APRV = 167,
+        RESOL_DNIED = 168,
+        MEDDEV_MARKED = 169,
+        MEDDEV_RESTS_MADE = 170,
+        BALANCE_RECONCILIATION = 171,
     }
 
     public enum GiveScheduleQueryType
@@ -177,6 +190,15 @@ namespace BRILEVIO.Data
         Replaced = 10,
         InProgressScheduled = 11,
         OnHoldUnspecified = 46,
+    }
+
+    // The MedOrderStatus values of orders shown to the nurse.
+    public enum MedicationOrderAvailableStatus
+    {
+        Current = (int)MedOrderStatus.InProgressScheduled,
+        Verified = (int)MedOrderStatus.InProgressUnspecified,
+        Pending = (int)MedOrderStatus.OnHoldScheduled,
+        Completed = (int)MedOrderStatus.Completed,
     }
 
     public enum MedOrderType 

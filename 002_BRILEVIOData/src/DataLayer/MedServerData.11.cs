@@ -1,6 +1,5 @@
 using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
-using BRILEVIO.Utilities;
 using Oracle.ManagedDataAccess.Client;
 using System;
 using System.Net;

@@ -1,4 +1,3 @@
-using BRILEVIO.Data.DataLayer.Queries;
 using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
 using Oracle.ManagedDataAccess.Client;

@@ -7,7 +7,7 @@ namespace BRILEVIO.Data.DataLayer
     using System.Net;
     using Oracle.ManagedDataAccess.Client;
 
-    internal class MedServerData
+    internal partial class MedServerData
     {
         /// <summary>
         /// Lists the current department's active terminals (apptypekey 10, status 'A') that have a

@@ -10,7 +10,7 @@ using BRILEVIO.Log;
 
 namespace BRILEVIO.Data.DataLayer
 {
-    internal class MedServerData
+    internal partial class MedServerData
     {
         #region GetPreviousAccess
         /// <summary>

@@ -1,7 +1,5 @@
 using BRILEVIO.Data;
 using BRILEVIO.Data.Collections;
-using BRILEVIO.Data.Converter;
-using BRILEVIO.Data.Encryption;
 using BRILEVIO.Data.Model;
 using System;
 using System.Collections.Generic;
@@ -18,7 +16,7 @@ namespace BRILEVIO.Data.DataLayer
     /// medication orders. Every method opens its own connection and logs any exception instead of
     /// throwing it, so callers get an empty, partial or default result rather than an error.
     /// </summary>
-    internal class MedServerData
+    internal partial class MedServerData
     {
         /// <summary>
         /// Returns the active users of one department, sorted by last, first and middle name and

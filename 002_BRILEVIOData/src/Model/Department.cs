@@ -1,7 +1,6 @@
 using System;
 using System.Data.OracleClient;
 using Encryption;
-using BRILEVIO.Data.Calculations;
 using BRILEVIO.Data.Collections;
 using BRILEVIO.Data.DataLayer;
 using BRILEVIO.Log;

@@ -1,6 +1,5 @@
 using System;
 using BRILEVIO.Data.DataLayer;
-using BRILEVIO.Data.Exceptions;
 using BRILEVIO.Log;
 namespace BRILEVIO.Data.Model
 {

@@ -441,6 +441,15 @@ namespace BRILEVIO.Data.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to ENCRYPTED_TEMP_PASSWORD_PLACEHOLDER.
+        /// </summary>
+        public static string TempPasswordEncrypt {
+            get {
+                return ResourceManager.GetString("TempPasswordEncrypt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to This password is not allowed..
         /// </summary>
         public static string This_password_is_not_allowed_ {

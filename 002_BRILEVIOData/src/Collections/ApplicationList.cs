@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using BRILEVIO.Data.Model;
+
+namespace BRILEVIO.Data.Collections
+{
+    public class ApplicationList : List<ApplicationInfo>
+    {
+    }
+}
