@@ -1,6 +1,9 @@
 // Part of the Oracle client stand-in (written from this project's SQL): rewrites only the Oracle
-// forms PostgreSQL can't parse. Literals and comments are set aside first, so nothing inside a
-// string is touched; the rest (decode, to_date formats, dual, nvl) is met by orafce on the server.
+// forms PostgreSQL can't parse or reads differently (bare sysdate, name.nextval, DELETE without
+// FROM, WHERE rownum = 1, (+) joins, :name binds, '' which Oracle takes as NULL, and integer
+// division, which Oracle's NUMBER doesn't have). Literals and comments are set aside first, so
+// nothing inside a string is touched; the rest (decode, to_date formats, dual, nvl) is met by orafce
+// and schema.sql on the server.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -87,6 +87,9 @@ CREATE TABLE event (
 CREATE SCHEMA belnonor;
 CREATE VIEW belnonor.event AS SELECT * FROM event;
 
+CREATE TABLE dscrplog (
+  discrepancyeventkey numeric, resolutioneventkey numeric, resolutiontext varchar, resolutionflag varchar,
+  userkey numeric);
 CREATE TABLE physician (
   physiciankey numeric PRIMARY KEY, physicianfirstname varchar, physicianmiddlename varchar,
   physicianlastname varchar, physiciannamesuffix varchar, physiciannameprefix varchar,
