@@ -74,13 +74,13 @@ from facility where facilitykey = 1";
 
                         // The four Y/N flags default to "N" on null, whereas the other settings
                         // keep whatever value the singleton already held.
-                        ord = OracleDR.GetOrdinal("BRILEVIOPreconfig");
+                        ord = OracleDR.GetOrdinal("nwspreconfig");
                         if (!OracleDR.IsDBNull(ord))
                             fac.BRILEVIOPreconfig = OracleDR.GetString(ord);
                         else
                             fac.BRILEVIOPreconfig = "N";
 
-                        ord = OracleDR.GetOrdinal("BRILEVIOUserBased");
+                        ord = OracleDR.GetOrdinal("nwsuserbased");
                         if (!OracleDR.IsDBNull(ord))
                             fac.BRILEVIOUserBased = OracleDR.GetString(ord);
                         else
@@ -92,17 +92,17 @@ from facility where facilitykey = 1";
                         if (!OracleDR.IsDBNull(ord))
                             fac.BRILEVIOQueuePurgeHrs = OracleDR.GetInt16(ord);
 
-                        ord = OracleDR.GetOrdinal("BRILEVIOQueueEnabled");
+                        ord = OracleDR.GetOrdinal("nwsqueueenabled");
                         if (!OracleDR.IsDBNull(ord))
                             fac.BRILEVIOQueueEnabled = OracleDR.GetString(ord);
                         else
                             fac.BRILEVIOQueueEnabled = "N";
 
-                        ord = OracleDR.GetOrdinal("BRILEVIOTimeOut");
+                        ord = OracleDR.GetOrdinal("nwstimeout");
                         if (!OracleDR.IsDBNull(ord))
                             fac.BRILEVIOTimeOut = OracleDR.GetInt16(ord);
 
-                        ord = OracleDR.GetOrdinal("BRILEVIOWasteEnabled");
+                        ord = OracleDR.GetOrdinal("nwswasteenabled");
                         if (!OracleDR.IsDBNull(ord))
                             fac.BRILEVIOWasteEnabled = OracleDR.GetString(ord);
                         else
