@@ -12,7 +12,7 @@ using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
 using NursingWorkStation.Properties;
 using System.Globalization;
-using NursingWorkStation.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
 using FluentValidation;
 using BRILEVIO.Data;
 

@@ -1,7 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using NursingWorkStation.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard.Controls;
 
 namespace NursingWorkStation.Keyboard
 {
@@ -42,7 +43,7 @@ namespace NursingWorkStation.Keyboard
         /// </summary>
         /// <param name="sender">button</param>
         /// <param name="args">arguments</param>
-        void ShowDayKeyPressedEvent(object sender, Controls.KeyPressedArgs args)
+        void ShowDayKeyPressedEvent(object sender, KeyPressedArgs args)
         {
             ViewModel.SwitchDayShow();
         }
@@ -52,7 +53,7 @@ namespace NursingWorkStation.Keyboard
         /// </summary>
         /// <param name="sender">button</param>
         /// <param name="args">arguments</param>
-        void SelectKeyPressedEvent(object sender, Controls.KeyPressedArgs args)
+        void SelectKeyPressedEvent(object sender, KeyPressedArgs args)
         {
             // Any key other than Cancel counts as acceptance. The select keyboard only defines
             // Cancel and Return.
@@ -67,7 +68,7 @@ namespace NursingWorkStation.Keyboard
         /// </summary>
         /// <param name="sender">button</param>
         /// <param name="args">arguments</param>
-        void YearKeyPressedEvent(object sender, Controls.KeyPressedArgs args)
+        void YearKeyPressedEvent(object sender, KeyPressedArgs args)
         {
             switch (args.VirtualKeyCode)
             {
@@ -90,7 +91,7 @@ namespace NursingWorkStation.Keyboard
         /// </summary>
         /// <param name="sender">button</param>
         /// <param name="args">arguments</param>
-        void MonthKeyPressedEvent(object sender, Controls.KeyPressedArgs args)
+        void MonthKeyPressedEvent(object sender, KeyPressedArgs args)
         {
             switch (args.VirtualKeyCode)
             {
@@ -113,7 +114,7 @@ namespace NursingWorkStation.Keyboard
         /// </summary>
         /// <param name="sender">button</param>
         /// <param name="args">arguments</param>
-        void DayKeyPressedEvent(object sender, Controls.KeyPressedArgs args)
+        void DayKeyPressedEvent(object sender, KeyPressedArgs args)
         {
             switch (args.VirtualKeyCode)
             {
@@ -256,7 +257,7 @@ namespace NursingWorkStation.Keyboard
             // 2023 to 2033.
             int StartYear = DateTime.Now.Year - 2, EndYear = DateTime.Now.Year + 8;
             for (var i = StartYear; i <= EndYear; i++) {
-                var key = new Controls.OnScreenKey(){ GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Character, i.ToString()) };
+                var key = new OnScreenKey(){ GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Character, i.ToString()) };
                 YearKeyboard.Keys.Add(key);
                 Column++;
                 // Four keys per row. The 11 years fill rows 0 to 2, and the last row holds three.
@@ -275,7 +276,7 @@ namespace NursingWorkStation.Keyboard
             for (var i = 1; i < 13; i++)
             {
                 // "D2" pads to two digits so all month keys are the same width: 1 becomes "01".
-                var key = new Controls.OnScreenKey() { GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Character, i.ToString("D2")) };
+                var key = new OnScreenKey() { GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Character, i.ToString("D2")) };
                 MonthKeyboard.Keys.Add(key);
                 Column++;
                 // Four keys per row, so the 12 months form exactly three rows.
@@ -302,9 +303,9 @@ namespace NursingWorkStation.Keyboard
                 // Cells past the month's end get a Null key with hover animation off.
                 // DayKeyPressedEvent ignores them.
                 if (i > DaysInMonth)
-                    DayKeyboard.Keys.Add(new Controls.OnScreenKey(){ GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Null, ""), IsMouseOverAnimationEnabled = false});
+                    DayKeyboard.Keys.Add(new OnScreenKey(){ GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Null, ""), IsMouseOverAnimationEnabled = false});
                 else
-                    DayKeyboard.Keys.Add(new Controls.OnScreenKey() { GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Character, i.ToString("D2")) });
+                    DayKeyboard.Keys.Add(new OnScreenKey() { GridRow = Row, GridColumn = Column, Key = new VirtualKey(VirtualKeyCode.Character, i.ToString("D2")) });
                 Column++;
                 // Ten keys per row, so 31 cells fill rows 0 to 2 and leave one cell in row 3.
                 if (Column <= 9) continue;
@@ -320,7 +321,7 @@ namespace NursingWorkStation.Keyboard
         {
             // The label is a Character key, but its handler ignores the key and only toggles the
             // day display.
-            ShowDayKeyboard.Keys.Add(new Controls.OnScreenKey
+            ShowDayKeyboard.Keys.Add(new OnScreenKey
             {
                 GridRow = 0,
                 GridColumn = 0,
@@ -333,11 +334,11 @@ namespace NursingWorkStation.Keyboard
         /// </summary>
         void SetupSelectKeyboard()
         {
-            SelectKeyboard.Keys.Add(new Controls.OnScreenKey()
+            SelectKeyboard.Keys.Add(new OnScreenKey()
             {
                 GridRow = 0, GridColumn = 0, Key = new VirtualKey(VirtualKeyCode.Cancel, Properties.Resources.Cancel)
             });
-            SelectKeyboard.Keys.Add(new Controls.OnScreenKey()
+            SelectKeyboard.Keys.Add(new OnScreenKey()
             {
                 GridRow = 0, GridColumn = 1, Key = new VirtualKey(VirtualKeyCode.Return, Properties.Resources.Enter)
             });

@@ -3,6 +3,7 @@ using NursingWorkStation.Util;
 using System;
 using System.Windows;
 using NursingWorkStation.Properties;
+using Raltavan.UI.Login.Keyboard;
 
 namespace NursingWorkStation.Keyboard
 {

@@ -1,7 +1,8 @@
 using System.Windows;
 using System.Windows.Input;
-using NursingWorkStation.Keyboard.Controls;
-using NursingWorkStation.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard.Controls;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard;
 
 namespace NursingWorkStation.Keyboard
 {

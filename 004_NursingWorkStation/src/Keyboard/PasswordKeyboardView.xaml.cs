@@ -1,8 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using NursingWorkStation.Keyboard.Controls;
-using NursingWorkStation.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard.Controls;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard;
 
 namespace NursingWorkStation.Keyboard
 {

@@ -1,4 +1,5 @@
 using System;
+using Raltavan.UI.Login.Keyboard;
 
 namespace NursingWorkStation.Keyboard
 {

@@ -3,6 +3,7 @@ using Caliburn.Micro;
 using NursingWorkStation.Models;
 using NursingWorkStation.Properties;
 using NursingWorkStation.Util;
+using Raltavan.UI.Login.Keyboard;
 
 namespace NursingWorkStation.Keyboard
 {

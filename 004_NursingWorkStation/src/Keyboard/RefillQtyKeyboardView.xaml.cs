@@ -1,10 +1,11 @@
 using Caliburn.Micro;
-using NursingWorkStation.Keyboard.Controls;
+using Raltavan.UI.Login.Keyboard.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using VirtualKeyCode = NursingWorkStation.Keyboard.LogicalKeys.VirtualKeyCode;
+using VirtualKeyCode = Raltavan.UI.Login.Keyboard.LogicalKeys.VirtualKeyCode;
+using Raltavan.UI.Login.Keyboard;
 namespace NursingWorkStation.Keyboard
 {
     public partial class RefillQtyKeyboardView : Window

@@ -9,7 +9,7 @@ using NursingWorkStation.Models;
 using NursingWorkStation.Util;
 using BRILEVIO.Data.Model;
 
-namespace NursingWorkStation.Resources
+namespace NursingWorkStation.Util
 {
     public static class CommonUIHelpers
     {

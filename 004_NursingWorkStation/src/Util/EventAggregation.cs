@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Caliburn.Micro;
+using EventAggregator = Caliburn.Micro.EventAggregator;
 
 namespace NursingWorkStation.Util
 {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Security;
 using Caliburn.Micro;
 using Action = System.Action;
-using Extensions = NursingWorkStation.Util.Extensions;
+using Extensions = Raltavan.UI.Login.Extensions;
 
 namespace NursingWorkStation.Features.Dialogs
 {

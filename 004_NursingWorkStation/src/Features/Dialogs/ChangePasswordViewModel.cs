@@ -1,5 +1,6 @@
 using Caliburn.Micro;
 using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Properties;
 using System;
 using System.Net;
@@ -14,7 +15,7 @@ using BRILEVIO.Data.Model;
 using Facility = BRILEVIO.Data.Model.Facility;
 using BRILEVIO.Data;
 using BRILEVIO.Log;
-using static NursingWorkStation.Util.Extensions;
+using static Raltavan.UI.Login.Extensions;
 
 namespace NursingWorkStation.Features.Dialogs
 {
@@ -199,7 +200,7 @@ namespace NursingWorkStation.Features.Dialogs
                     // Four characters is the minimum unless the facility uses the new password
                     // version, which supplies its own minimum depending on access 16.
                     Int32 minPwLength = 4;
-                    if (Facility.Instance.GetNewPasswordVersion() == SystemNewPasswordVersion.New)
+                    if (Facility.Instance.GetNewPasswordVersion() == SystemNewPasswordVersion.Version9)
                     {
                         minPwLength = Facility.Instance.GetMultiFacility(false).GetMinPwLength(user.HasAccess(16));
                     }
@@ -213,7 +214,7 @@ namespace NursingWorkStation.Features.Dialogs
                         // Zero means no upper limit; only the legacy version caps length at 8, so
                         // a 9-character password fails there.
                         Int32 maxPwLength = 0;
-                        if (Facility.Instance.GetNewPasswordVersion() == SystemNewPasswordVersion.Legacy)
+                        if (Facility.Instance.GetNewPasswordVersion() == SystemNewPasswordVersion.Version8)
                         {
                             maxPwLength = 8;
                         }

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using NursingWorkStation.Util;
 using BRILEVIO.Data.Model;
+using Raltavan.UI.Login;
 
 namespace NursingWorkStation.Features.Dialogs
 {

@@ -2,6 +2,7 @@ using Caliburn.Micro;
 using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
 using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Models;
 using NursingWorkStation.Properties;
 using NursingWorkStation.Util;
@@ -10,7 +11,6 @@ using System.Net;
 using System.Reflection;
 using System.Windows;
 using System.Threading;
-using NursingWorkStation.Resources;
 using System.Timers;
 using Application = System.Windows.Application;
 using NursingWorkStation.Features.Departments;
@@ -155,10 +155,10 @@ namespace NursingWorkStation.Features.Dialogs
          // Building the User performs the credential check; only OK continues, and a disabled
          // account is not logged as an invalid login.
          UserLoginState uls = user.LoginState;
-         if (uls != UserLoginState.OK)
+         if (uls != UserLoginState.ValidUser)
          {
             LoginSuccessful = false;
-            if (uls == UserLoginState.Disabled)
+            if (uls == UserLoginState.AccountDisabled)
             {
                Clear(Resources.Account_Disabled_);
             }
@@ -174,7 +174,7 @@ namespace NursingWorkStation.Features.Dialogs
          DefaultInfoText(string.Empty);
          // The LogOn right is checked after the credentials are accepted, so a valid user without
          // it still counts as an invalid login.
-         if (!user.HasAccess(BRILEVIO.Data.Access.ActivityRights.LogOn))
+         if (!user.HasAccess((int)AccessRight.BRILEVIOLogin))
          {
             LogActivity(userID, string.Empty, (short)CommonActivityEvents.InvalidLogin);
             Clear(Resources.The_User_does_not_have_BRILEVIO_Login_Rights__Please_try_again_);
@@ -324,8 +324,8 @@ namespace NursingWorkStation.Features.Dialogs
          {
             // Determine if a single department assigned to login user 
             string message = string.Empty;
-            User user = new User{AutoDirect = true};
-            if (user.IsUserAssignedToDepartment(BRILEVIONode.Instance.LoggedInUser.UserKey, Facility.Instance.GetCurrentDepartment(false).Key, ref message))
+            User user = new User();
+            if (user.IsUserAssignedToDepartment(BRILEVIONode.Instance.LoggedInUser.UserKey, Facility.Instance.GetCurrentDepartment(false).Key, out message))
             {
                return true;
             }

@@ -1,7 +1,7 @@
 using Caliburn.Micro;
 using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Properties;
-using NursingWorkStation.Resources;
 using NursingWorkStation.Util;
 using BRILEVIO.Data;
 using BRILEVIO.Data.Model;
@@ -143,7 +143,7 @@ namespace NursingWorkStation.Features.Dialogs
             User witness = new User(witnessID, securePassword);
 
             // Is the user valid?
-            if (witness.LoginState != UserLoginState.Success)
+            if (witness.LoginState != UserLoginState.ValidUser)
             {
                 LoginSuccessful = false;
                 // A disabled account gets its own message and, unlike other failures, no activity
@@ -165,7 +165,7 @@ namespace NursingWorkStation.Features.Dialogs
             #region Check witness user access
 
             // Does the user have Witness rights?
-            if (!witness.HasAccess((short)AccessType.Witness))
+            if (!witness.HasAccess((short)AccessRight.Witness))
             {
                 LoginSuccessful = false;
                 LogActivity(witnessID, string.Empty, 103); //APP_LOGIN_COMPLETE_FAILURE

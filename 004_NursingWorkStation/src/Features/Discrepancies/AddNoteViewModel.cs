@@ -1,6 +1,7 @@
 using Caliburn.Micro;
 using System.Windows;
 using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using BRILEVIO.Data.Model;
 
 namespace NursingWorkStation.Features.Discrepancies

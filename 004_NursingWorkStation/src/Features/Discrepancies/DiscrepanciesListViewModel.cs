@@ -9,7 +9,6 @@ using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
 using NursingWorkStation.Features.TaskAction;
 using NursingWorkStation.Properties;
-using NursingWorkStation.Resources;
 using System;
 using NursingWorkStation.Util;
 using NursingWorkStation.Models;
@@ -26,7 +25,7 @@ namespace NursingWorkStation.Features.Discrepancies
     /// fields are shown as prefixed display strings, used for printing, notes, resolve and
     /// unresolve.
     /// </summary>
-    public class DiscrepanciesListViewModel : Screen, IHandle<DiscrepancySelectedEvent>, IHandle<ReportReadyEvent>
+    public class DiscrepanciesListViewModel : Screen, Caliburn.Micro.IHandle<DiscrepancySelectedEvent>, Caliburn.Micro.IHandle<ReportReadyEvent>
     {
         /// <summary>
         /// Remembers the last sort chosen so the options popup can mark it; null until a sort is
@@ -320,7 +319,7 @@ namespace NursingWorkStation.Features.Discrepancies
                 return;
             }
 
-            if (!CurrentUser.HasAccess(AppFeature.ResolveDiscrepancy))
+            if (!CurrentUser.HasAccess((int)AccessRight.Discrepancy))
             {
                 MsgBox.Show(Resources.User_doesn_t_have_rights_to_unresolve_discrepancy, Resources.Unresolve_Discrepancy, MessageBoxButton.OK, ColorAccent.Warning);
                 return;
@@ -365,7 +364,7 @@ namespace NursingWorkStation.Features.Discrepancies
                 MsgBox.Show(Resources.Discrepancy_is_already_resolved, Resources.Resolve_Discrepancy, MessageBoxButton.OK, ColorAccent.Warning);
                 return;
             }
-            if (!CurrentUser.HasAccess(AppFeature.ResolveDiscrepancy))
+            if (!CurrentUser.HasAccess((int)AccessRight.Discrepancy))
             {
                 MsgBox.Show(Resources.User_doesn_t_have_rights_to_resolve_discrepancy, Resources.Resolve_Discrepancy, MessageBoxButton.OK, ColorAccent.Warning);
                 return;

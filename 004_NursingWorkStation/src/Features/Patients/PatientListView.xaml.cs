@@ -16,7 +16,7 @@ namespace NursingWorkStation.Features.Patients
     /// <summary>
     /// Interaction logic for PatientListView.xaml
     /// </summary>
-    public partial class PatientListView : UserControl, IHandle<PatientSearchEvent>
+    public partial class PatientListView : UserControl, Caliburn.Micro.IHandle<PatientSearchEvent>
     {
         /// <summary>
         /// Set while the handlers change list selections themselves. Those changes raise
@@ -310,7 +310,7 @@ namespace NursingWorkStation.Features.Patients
             List<PatientMedOrderItemViewModel> models = new List<PatientMedOrderItemViewModel>();
             if (selectedItem == null)
                 return models;
-            if (selectedItem.MedOrder.OrderType != BRILEVIO.Data.MedOrderType.JoinedWith)
+            if (selectedItem.MedOrder.OrderType != BRILEVIO.Data.MedOrderType.Joined)
                 return models;
 
             var scheduledItems = PatientMedOrdersScheduled.ItemsSource as IEnumerable<PatientMedOrderItemViewModel>;

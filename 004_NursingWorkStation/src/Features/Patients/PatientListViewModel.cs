@@ -6,7 +6,7 @@ using NursingWorkStation.Features.Patients.PatientMedOrder;
 using NursingWorkStation.Features.Patients.PatientUsage;
 using NursingWorkStation.Features.TaskAction;
 using NursingWorkStation.Keyboard;
-using NursingWorkStation.Resources;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Util;
 using BRILEVIO.Data;
 using BRILEVIO.Data.Collections;
@@ -21,7 +21,7 @@ using System.Reflection;
 
 namespace NursingWorkStation.Features.Patients
 {
-    public class PatientListViewModel : Screen, IHandle<PatientSelectedEvent>, IHandle<PatientUsageSelectEvent>, IHandle<PatientMedOrderDeSelectEvent>, IHandle<PatientMedOrderSelectEvent>
+    public class PatientListViewModel : Screen, Caliburn.Micro.IHandle<PatientSelectedEvent>, Caliburn.Micro.IHandle<PatientUsageSelectEvent>, Caliburn.Micro.IHandle<PatientMedOrderDeSelectEvent>, Caliburn.Micro.IHandle<PatientMedOrderSelectEvent>
     {
         private bool showAllTakenEvents;
         private bool showAllMedOrders;
@@ -331,7 +331,7 @@ namespace NursingWorkStation.Features.Patients
             Logging.Info(MethodBase.GetCurrentMethod().ReflectedType.Name + " - " + MethodBase.GetCurrentMethod().Name);
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
-            var dialog = CommonUIHelpers.ShowProgressWait(Properties.Resources.Please_Wait__Loading_Patient_List_);
+            var dialog = CommonUIHelpers.ShowProgressWait(Properties.Resources.Please_Wait__Loading_Patient_List_, 0, false, null);
 
             var department = Facility.Instance.GetCurrentDepartment(false);
             var queuedOrders = BRILEVIONode.Instance.LoggedInUser.GetQueuedMedOrders();
@@ -416,13 +416,9 @@ namespace NursingWorkStation.Features.Patients
                 // without a message.
                 switch (message.Model.Usage.Event.EventStatus)
                 {
-                    case EventStatus.Open:
-                    case EventStatus.Told_Of_Super:
-                    case EventStatus.Witness:
-                    case EventStatus.Partial_Return:
-                    case EventStatus.Late_Wasted:
-                    case EventStatus.Standing_Order:
-                    case EventStatus.Consult:
+                    case EventStatus.Taken:
+                    case EventStatus.DispensePatientSpecific:
+                    case EventStatus.DispenseClosedVisit:
                         break;
                     default:
                         return;
@@ -768,7 +764,7 @@ namespace NursingWorkStation.Features.Patients
         {
             Logging.Info(MethodBase.GetCurrentMethod().ReflectedType.Name + " - " + MethodBase.GetCurrentMethod().Name);
             Keyboard.KeyboardText patientSearchKeyboard = new Keyboard.KeyboardText();
-            Keyboard.KeyTextResult patientSearch = patientSearchKeyboard.GetKeyboardInput(Keyboard.KeyboardTypes.Standard, string.Empty, Properties.Resources.Patient_Search, 10, Properties.Resources.Search);
+            KeyTextResult patientSearch = patientSearchKeyboard.GetKeyboardInput(KeyboardTypes.Standard, string.Empty, Properties.Resources.Patient_Search, 10, Properties.Resources.Search);
             // A search event is published only when the keyboard entry was not cancelled; input is
             // limited to 10 characters.
             if (patientSearch.WasCancelled == false)

@@ -1,6 +1,7 @@
 using BRILEVIO.Data.Model;
 using FluentValidation.Results;
 using BRILEVIO.Log;
+using Raltavan.UI.Login.Keyboard;
 
 namespace NursingWorkStation.Features.Reports
 {

@@ -8,11 +8,10 @@ using NursingWorkStation.Util;
 using NursingWorkStation.Features.Reports;
 using NursingWorkStation.Features.Users;
 using BRILEVIO.Data.Model;
-using BRILEVIO.Data.Providers;
 
 namespace NursingWorkStation.Features.Shell
 {
-    public partial class ShellView : Window, IHandle<SetFocusEvent>, IHandle<InactivityTimeoutChangedEvent>, IHandle<InactivityTimeoutRestartTimerEvent>
+    public partial class ShellView : Window, Caliburn.Micro.IHandle<SetFocusEvent>, Caliburn.Micro.IHandle<InactivityTimeoutChangedEvent>, Caliburn.Micro.IHandle<InactivityTimeoutRestartTimerEvent>
     {
         private readonly DispatcherTimer m_InactivityTimer;
         private readonly DispatcherTimer m_UpdateScreenTimer;

@@ -5,7 +5,6 @@ using NursingWorkStation.Features.Patients;
 using NursingWorkStation.Features.Reports;
 using NursingWorkStation.Features.Users;
 using NursingWorkStation.Properties;
-using NursingWorkStation.Resources;
 using NursingWorkStation.Util;
 using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
@@ -23,11 +22,11 @@ namespace NursingWorkStation.Features.Shell
     /// which list button is highlighted.
     /// </summary>
     public class ShellViewModel : Conductor<IScreen>.Collection.OneActive
-        , IHandle<CloseApplicationEvent>
-        , IHandle<ShowScreenEvent>
-        , IHandle<ChangeTitleEvent>
-        , IHandle<InactivityTimeoutEvent>
-        , IHandle<ShellButtonEvent>
+        , Caliburn.Micro.IHandle<CloseApplicationEvent>
+        , Caliburn.Micro.IHandle<ShowScreenEvent>
+        , Caliburn.Micro.IHandle<ChangeTitleEvent>
+        , Caliburn.Micro.IHandle<InactivityTimeoutEvent>
+        , Caliburn.Micro.IHandle<ShellButtonEvent>
     {
 
         public UIObservable<bool> IsPatientListView { get; set; }
@@ -324,12 +323,12 @@ namespace NursingWorkStation.Features.Shell
         {
             var login = new LoginViewModel();
 
-            IsLoggedIn.Value = CommonUIHelpers.ShowUserDialog(new UserDialogViewModel(login, title: "RaltaVan"));
+            IsLoggedIn.Value = CommonUIHelpers.ShowUserDialog(new UserDialogViewModel(login, dialogTitle: "RaltaVan"));
             UserManagerEnabled.Value = false;
             KioskModeNotEnabled.Value = !Facility.Instance.KioskMode;
             if (IsLoggedIn.Value)
             {
-                UserManagerEnabled.Value = BRILEVIONode.Instance.LoggedInUser.HasAccess(BRILEVIO.Data.Model.RightType.UserMaintenance);
+                UserManagerEnabled.Value = BRILEVIONode.Instance.LoggedInUser.HasAccess((int)BRILEVIO.Data.AccessRight.BRILEVIOUserManagement);
                 PatientListWindow = new PatientListViewModel();
                 ChangeActiveItem(PatientListWindow, true);
 
@@ -433,7 +432,7 @@ namespace NursingWorkStation.Features.Shell
         {
             if (ActiveItem.GetType() == typeof(ReportsListViewModel))
             {
-                bool ok = CommonUIHelpers.ShowUserDialog(new UserDialogViewModel(ReportParams, title: "RaltaVan"));
+                bool ok = CommonUIHelpers.ShowUserDialog(new UserDialogViewModel(ReportParams, dialogTitle: "RaltaVan"));
                 if (ok)
                 {
                     var dateFormat = Facility.Instance.GetCurrentDepartment(false).DateFormat;

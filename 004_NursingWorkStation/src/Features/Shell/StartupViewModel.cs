@@ -13,7 +13,7 @@ namespace NursingWorkStation.Features.Shell
     /// Runs the startup check, then calls ContinueWith; an unhandled Exception published on the
     /// aggregator ends the process.
     /// </summary>
-    public class StartupViewModel : Screen, IHandle<Exception>
+    public class StartupViewModel : Screen, Caliburn.Micro.IHandle<Exception>
     {
         public UIObservable<string> Message { get; set; }
 

@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using NursingWorkStation.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

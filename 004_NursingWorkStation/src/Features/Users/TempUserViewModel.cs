@@ -4,6 +4,7 @@ using System.Linq;
 using Caliburn.Micro;
 using NursingWorkStation.Util;
 using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Models;
 using System.Collections.ObjectModel;
 using NursingWorkStation.Properties;
@@ -17,7 +18,7 @@ namespace NursingWorkStation.Features.Users
     /// Dialog for adding a temporary user. The profile and the day count arrive as events published
     /// by the view, so it subscribes to the event aggregator.
     /// </summary>
-    class TempUserViewModel : Screen, IUserDialog, IHandle<UserProfileSelectedEvent>, IHandle<UserNumberofDaysSelected>
+    class TempUserViewModel : Screen, IUserDialog, Caliburn.Micro.IHandle<UserProfileSelectedEvent>, Caliburn.Micro.IHandle<UserNumberofDaysSelected>
     {
         public UIObservable<string> SelectedFirstName { get; set; }
         public UIObservable<string> SelectedMiddleName { get; set; }

@@ -8,9 +8,9 @@ using System.Windows.Threading;
 using Caliburn.Micro;
 using NursingWorkStation.Features.TaskAction;
 using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Models;
 using NursingWorkStation.Properties;
-using NursingWorkStation.Resources;
 using NursingWorkStation.Util;
 using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
@@ -22,7 +22,7 @@ namespace NursingWorkStation.Features.Users
     /// UIObservable fields, and writes changes back through the logged-in user's account
     /// operations.
     /// </summary>
-    public class UserListViewModel : Screen, IHandle<UserSelectedEvent>, IHandle<UserProfileSelectedEvent>
+    public class UserListViewModel : Screen, Caliburn.Micro.IHandle<UserSelectedEvent>, Caliburn.Micro.IHandle<UserProfileSelectedEvent>
     {
         /// <summary>
         /// Set only by UserProfileSelectedEvent. The save path in Edit copies it into

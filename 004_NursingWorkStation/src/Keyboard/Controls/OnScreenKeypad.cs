@@ -1,6 +1,7 @@
-using NursingWorkStation.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
 using NursingWorkStation.Properties;
 using System.Collections.ObjectModel;
+using Raltavan.UI.Login.Keyboard.Controls;
 
 namespace NursingWorkStation.Keyboard.Controls
 {
@@ -36,9 +37,9 @@ namespace NursingWorkStation.Keyboard.Controls
                     new OnScreenKey {GridRow = 2, GridColumn = 2, Key = new VirtualKey(VirtualKeyCode.Character, "3")},
 
                     // Row 3
-                    new OnScreenKey {GridRow = 3, GridColumn = 0, Key = new VirtualKey(VirtualKeyCode.Delete, Resources.Clear)},
+                    new OnScreenKey {GridRow = 3, GridColumn = 0, Key = new VirtualKey(VirtualKeyCode.Delete, Properties.Resources.Clear)},
                     new OnScreenKey {GridRow = 3, GridColumn = 1, Key = new VirtualKey(VirtualKeyCode.Character, "0")},
-                    new OnScreenKey {GridRow = 3, GridColumn = 2, Key = new VirtualKey(VirtualKeyCode.Backspace, Resources.Del)}
+                    new OnScreenKey {GridRow = 3, GridColumn = 2, Key = new VirtualKey(VirtualKeyCode.Backspace, Properties.Resources.Del)}
                 };
         }
         #endregion Constructors

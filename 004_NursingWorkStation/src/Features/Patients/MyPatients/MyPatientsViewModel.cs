@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Caliburn.Micro;
 using NursingWorkStation.Features.Dialogs;
-using NursingWorkStation.Resources;
 using BRILEVIO.Data.Collections;
 using BRILEVIO.Data.Model;
 using BRILEVIO.Log;
@@ -16,7 +15,7 @@ namespace NursingWorkStation.Features.Patients.MyPatients
 {
     using NursingWorkStation.Properties;
 
-    public class MyPatientsViewModel : Screen, IHandle<AddMyPatientEvent>, IHandle<RemoveMyPatientEvent>
+    public class MyPatientsViewModel : Screen, Caliburn.Micro.IHandle<AddMyPatientEvent>, Caliburn.Micro.IHandle<RemoveMyPatientEvent>
     {
         public ObservableCollection<PatientListItemViewModel> AllPatients { get; set; }    
         public ObservableCollection<PatientListItemViewModel> MyPatients { get; set; }
@@ -37,7 +36,7 @@ namespace NursingWorkStation.Features.Patients.MyPatients
         private void LoadPatients()
         {
             Cursor.Current = Cursors.WaitCursor;
-            var progress = CommonUIHelpers.ShowProgressWait(Resources.Please_Wait__Loading_Patient_List_);            
+            var progress = CommonUIHelpers.ShowProgressWait(Resources.Please_Wait__Loading_Patient_List_, 0, false, null);            
             var department = Facility.Instance.GetCurrentDepartment();
             var patients = department.GetActivePatients();
             patients.Sort((x, y) => string.CompareOrdinal(x.LastName, y.LastName));

@@ -54,7 +54,7 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
                 
                 // Only fills the name for preview; the expired flag is ignored here and reported
                 // on OK instead.
-                if (pharmacyCheck.FindUnusedPharmacyCode(out wasExpired, out apName))
+                if (pharmacyCheck.FindUnusedPharmacyCode(ref wasExpired, out apName))
                     SelectedApprovingPharmacist.Text = apName;                 
                 else
                      SelectedApprovingPharmacist.Text = string.Empty;

@@ -2,6 +2,7 @@ using System;
 using Caliburn.Micro;
 using BRILEVIO.Data.Model;
 using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Models;
 using NursingWorkStation.Util;
 
@@ -181,7 +182,7 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
                 PharmacyCheckInfo.Code = code;
                 PharmacyCheckInfo.PatientKey = PatientKey;
                 PharmacyCheckInfo.SupplyKey = SupplyKey;
-                if (!PharmacyCheckInfo.FindUnusedPharmacyCode(out wasExpired, out approvingPharmacist))
+                if (!PharmacyCheckInfo.FindUnusedPharmacyCode(ref wasExpired, out approvingPharmacist))
                 {                    
                     string reason = Properties.Resources.Pharmacy_Code_does_not_match_any_active_pharmacy_codes_;
                     // Expiry takes precedence in the message over the generic no-match text.
@@ -217,7 +218,7 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
             KeyboardText keyboardText = new KeyboardText();
             // The on-screen keyboard caps the approval code at 50 characters; the pharmacist name
             // is capped at 100 below.
-            KeyTextResult result = keyboardText.GetKeyboardInput(Keyboard.KeyboardTypes.Standard, SelectedPharmacyCode.Value, Properties.Resources.Approval_Code, 50, Properties.Resources.Approval_Code);
+            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Standard, SelectedPharmacyCode.Value, Properties.Resources.Approval_Code, 50, Properties.Resources.Approval_Code);
             if (!result.WasCancelled)
             {
                 SelectedPharmacyCode.Value = result.EnteredText;
@@ -227,7 +228,7 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
         public void GetSelectedApprovingPharmacist()
         {
             KeyboardText keyboardText = new KeyboardText();
-            KeyTextResult result = keyboardText.GetKeyboardInput(Keyboard.KeyboardTypes.Standard, SelectedApprovingPharmacist.Value, Properties.Resources.Approving_Pharmacist, 100, Properties.Resources.Approving_Pharmacist);
+            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Standard, SelectedApprovingPharmacist.Value, Properties.Resources.Approving_Pharmacist, 100, Properties.Resources.Approving_Pharmacist);
             if (!result.WasCancelled)
             {
                 SelectedApprovingPharmacist.Value = result.EnteredText;

@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using NursingWorkStation.Keyboard;
-using NursingWorkStation.Keyboard.Controls;
-using NursingWorkStation.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard;
+using Raltavan.UI.Login.Keyboard.Controls;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
 
 namespace NursingWorkStation.Features.Patients.PatientMedOrder
 {

@@ -1,5 +1,5 @@
 using Caliburn.Micro;
-using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using BRILEVIO.Data.Model;
 using NursingWorkStation.Util;
 

@@ -1,5 +1,5 @@
-using NursingWorkStation.Keyboard.Controls;
-using NursingWorkStation.Keyboard.LogicalKeys;
+using Raltavan.UI.Login.Keyboard.Controls;
+using Raltavan.UI.Login.Keyboard.LogicalKeys;
 using BRILEVIO.Data.Model;
 using System;
 using System.Collections.Generic;
@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using Raltavan.UI.Login.Keyboard;
 
 namespace NursingWorkStation.Features.Patients.PatientUsage
 {
@@ -54,13 +55,13 @@ namespace NursingWorkStation.Features.Patients.PatientUsage
                             // entry to three decimal places. Example: in "1.234", the length 5
                             // minus the index 1 gives 4, which is over 3, so the key is dropped.
                             if (Text.Text.Length - index > 3) return;
-                            Keyboard.KeyProcessing.ProcessKey(args, Text);
+                            KeyProcessing.ProcessKey(args, Text);
                         }
-                        else Keyboard.KeyProcessing.ProcessKey(args, Text);
+                        else KeyProcessing.ProcessKey(args, Text);
                     }
                     break;
                 default:
-                    Keyboard.KeyProcessing.ProcessKey(args, Text);
+                    KeyProcessing.ProcessKey(args, Text);
                     break;
             }
         }

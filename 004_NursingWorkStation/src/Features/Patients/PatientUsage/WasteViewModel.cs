@@ -1,5 +1,5 @@
 using Caliburn.Micro;
-using NursingWorkStation.Keyboard;
+using Raltavan.UI.Login.Keyboard;
 using NursingWorkStation.Models;
 using NursingWorkStation.Util;
 using BRILEVIO.Data;
@@ -13,7 +13,7 @@ namespace NursingWorkStation.Features.Patients.PatientUsage
     /// Collects a waste quantity and reason for one dispensed usage and checks the quantity against
     /// what remains before saving.
     /// </summary>
-    public class WasteViewModel : Screen, IKeyboard, IHandle<WasteReasonSelectedEvent>
+    public class WasteViewModel : Screen, IKeyboard, Caliburn.Micro.IHandle<WasteReasonSelectedEvent>
     {
         Usage selectedUsage;
 
