@@ -136,10 +136,16 @@ namespace Caliburn.Micro
             Close(dialogResult);
         }
 
+        /// <summary>
+        /// Runs on the UI thread, so a screen may close itself from a timer or worker thread.
+        /// </summary>
         private void Close(bool? dialogResult)
         {
-            if (CloseView != null) CloseView(dialogResult);
-            else if (Parent is IConductor) ((IConductor)Parent).CloseItem(this);
+            Execute.OnUIThread(() =>
+            {
+                if (CloseView != null) CloseView(dialogResult);
+                else if (Parent is IConductor) ((IConductor)Parent).CloseItem(this);
+            });
         }
     }
 

@@ -181,24 +181,29 @@ namespace Caliburn.Micro
         /// A button named as a method of the model calls it on Click (unless Message.Attach says
         /// what it calls); a ContentControl named as a property shows the view of the model in
         /// that property; an ItemsControl named as a list property shows its items, each through
-        /// its view. A value or binding set in the view is kept.
+        /// its view; a TextBox or TextBlock named as a property shows its text (a TextBox also
+        /// writes it back). A value or binding set in the view is kept.
         /// </summary>
         private static void ApplyConventions(object model, FrameworkElement control)
         {
             var type = model.GetType();
             if (control is ButtonBase)
             {
-                var method = type.GetMethod(control.Name, Type.EmptyTypes);
+                // A method with parameters gets their default values (no element is named after them).
+                var method = type.GetMethod(control.Name, Type.EmptyTypes) ?? type.GetMethods().FirstOrDefault(m => m.Name == control.Name);
+                var args = method == null ? null : method.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
                 if (method != null && string.IsNullOrEmpty(Message.GetAttach(control)))
-                    ((ButtonBase)control).Click += (s, e) => EventAggregator.Invoke(method, model);
+                    ((ButtonBase)control).Click += (s, e) => EventAggregator.Invoke(method, model, args);
                 return;
             }
 
             var property = type.GetProperty(control.Name);
             if (property == null) return;
+            // A bindable wrapper with a Value (the project's UIObservable) is shown through its Value.
+            var path = typeof(System.ComponentModel.INotifyPropertyChanged).IsAssignableFrom(property.PropertyType) && property.PropertyType.GetProperty("Value") != null ? control.Name + ".Value" : control.Name;
             if (control is ContentControl && IsUnset(control, ContentControl.ContentProperty))
             {
-                control.SetBinding(ContentControl.ContentProperty, new Binding(control.Name) { Converter = ViewConverter.Instance });
+                control.SetBinding(ContentControl.ContentProperty, new Binding(path) { Converter = ViewConverter.Instance });
             }
             else if (control is ItemsControl && IsUnset(control, ItemsControl.ItemsSourceProperty)
                 && typeof(IEnumerable).IsAssignableFrom(property.PropertyType) && property.PropertyType != typeof(string))
@@ -211,6 +216,12 @@ namespace Caliburn.Micro
                     item.SetBinding(ContentControl.ContentProperty, new Binding { Converter = ViewConverter.Instance });
                     items.ItemTemplate = new DataTemplate { VisualTree = item };
                 }
+            }
+            else if (control is TextBox || control is TextBlock)
+            {
+                var text = control is TextBox ? TextBox.TextProperty : TextBlock.TextProperty;
+                var mode = control is TextBox && property.CanWrite ? BindingMode.TwoWay : BindingMode.OneWay;
+                if (IsUnset(control, text)) control.SetBinding(text, new Binding(path) { Mode = mode, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
             }
         }
 

@@ -14,8 +14,7 @@ namespace NursingWorkStation.Features.Reports
         private bool IsLandscape;
         private string ReportName;
         /// <summary>
-        /// These are static, so they are shared across every report. reportSelected must be set
-        /// before construction, because it decides which parameters are sent.
+        /// These are static, so they are shared across every report.
         /// </summary>
         public static bool reportInProgress { get; set; }
         public static bool reportDateUpdated { get; set; }
@@ -62,7 +61,7 @@ namespace NursingWorkStation.Features.Reports
 
                     // Only the usage reports send start and end dates. Any other name, including
                     // null, sends just dateFormat.
-                    switch (reportSelected)
+                    switch (reportName)
                     {                        
                         case "Nurse Usage":
                         case "Patient Usage":
@@ -137,9 +136,8 @@ namespace NursingWorkStation.Features.Reports
                   out streams,
                   out warnings);
                 // Turns the .rdlc path into a .pdf name and puts a random fraction in front of the
-                // file name under the language folder, so the names don't collide. This value is
-                // used only in the log; the bytes go to ReportFile.
-                ReportName = report.ReportPath.Replace("rdlc", "pdf").Replace($"\\Reports\\{BelnoNorCultureInfo.ReportsLanguage}\\", $"\\Reports\\{BelnoNorCultureInfo.ReportsLanguage}\\" + rnd.NextDouble().ToString());
+                // file name under the language folder, so the names don't collide.
+                ReportFile = report.ReportPath.Replace("rdlc", "pdf").Replace($"\\Reports\\{BelnoNorCultureInfo.ReportsLanguage}\\", $"\\Reports\\{BelnoNorCultureInfo.ReportsLanguage}\\" + rnd.NextDouble().ToString());
 
                 //write the report file out as a .pdf file
                 using (var fs = new FileStream(ReportFile, FileMode.Create, FileAccess.ReadWrite))
@@ -148,7 +146,7 @@ namespace NursingWorkStation.Features.Reports
                     fs.Close();
                 }
 
-                Logging.Info($"PDF Generated: {ReportName}");
+                Logging.Info($"PDF Generated: {ReportFile}");
             }
             catch (Exception e)
             {

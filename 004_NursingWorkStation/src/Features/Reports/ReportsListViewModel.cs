@@ -168,7 +168,7 @@ namespace NursingWorkStation.Features.Reports
                     var frgDir = new DirectoryInfo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\" + BelnoNorCultureInfo.ReportsLanguage + "\\");
                     // The pattern has a leading wildcard, so any prefixed copy of the report is
                     // removed.
-                    foreach (var file in frgDir.GetFiles("*" + reportCode + ".pdf"))
+                    foreach (var file in frgDir.GetFiles("*" + reportCode + " 90.pdf"))
                     {
                         Logging.Info("Deleting Report: " + file.Name);
                         file.Delete();

@@ -117,6 +117,8 @@ namespace NursingWorkStation.Features.Shell
         /// </summary>
         public void Handle(InactivityTimeoutEvent message)
         {
+            // The check keeps publishing while the login prompt sits idle; only a logged-in session times out.
+            if (!IsLoggedIn.Value) return;
             ChangeActiveItem(new BlankViewModel(), true);
 
             foreach (Window w in Application.Current.Windows)
