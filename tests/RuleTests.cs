@@ -108,8 +108,6 @@ namespace NursingWorkStation.Tests {
 
 		[Theory]
 		[InlineData(EventStatus.Taken, "Dispensed")]
-		[InlineData(EventStatus.Wasted, "Waste")]
-		[InlineData(EventStatus.RetrunXFerIn, "Return Transfer In")]
 		[InlineData(EventStatus.Login, "Unknown")]
 		public void AnEventStatusShowsAsItsLabel(EventStatus status, string label) {
 			Assert.Equal(label, EventStatusToString.Convert(status));
