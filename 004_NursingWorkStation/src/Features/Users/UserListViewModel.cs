@@ -303,6 +303,7 @@ namespace NursingWorkStation.Features.Users
             // the same object the list item holds, not a copy.
             SelectedUserDetail = new UserDetail();
             SelectedUserDetail = message.Model.UserDetailItem;
+            userProfileKey = SelectedUserDetail.UserProfileKey;
 
             if (SelectedUserListItem.ProfileDescription != null)
                 SelectedUserDetail.UserProfileDescription = SelectedUserListItem.ProfileDescription.Value;
@@ -595,8 +596,7 @@ namespace NursingWorkStation.Features.Users
                     SelectedUserDetail.ADUserName = SelectedADUserName.Value;
                     SelectedUserDetail.BRILEVIOEnabled = 'Y';
                     int originalUserProfileKey = SelectedUserDetail.UserProfileKey;
-                    // If no profile was picked during this session, userProfileKey still holds the
-                    // key from an earlier event, or 0.
+                    // If no profile was picked for this user, userProfileKey holds the user's own.
                     SelectedUserDetail.UserProfileKey = userProfileKey;
 
                     string error = SelectedUserDetail.UnvalidatedUserField();
