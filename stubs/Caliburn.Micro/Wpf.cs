@@ -220,7 +220,7 @@ namespace Caliburn.Micro
             else if (control is TextBox || control is TextBlock)
             {
                 var text = control is TextBox ? TextBox.TextProperty : TextBlock.TextProperty;
-                var mode = control is TextBox && property.CanWrite ? BindingMode.TwoWay : BindingMode.OneWay;
+                var mode = control is TextBox && (property.CanWrite || path != control.Name) ? BindingMode.TwoWay : BindingMode.OneWay;
                 if (IsUnset(control, text)) control.SetBinding(text, new Binding(path) { Mode = mode, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
             }
         }
