@@ -72,7 +72,7 @@ namespace NursingWorkStation.Features.ContextHelp {
             // key.
             switch (userControl.ToLower()) {
                 case "patientlistview":
-                    lControlDict.Add("SelectionSort", Resources.Help___patientlistviewSelectionSort);
+                    lControlDict.Add("EditPatientListFilterSort", Resources.Help___patientlistviewSelectionSort);
                     lControlDict.Add("FilterState", Resources.Help___patientlistviewFilterState);
                     lControlDict.Add("UsageFilter", Resources.Help___patientlistviewUsageFilter);
                     break;
@@ -82,11 +82,11 @@ namespace NursingWorkStation.Features.ContextHelp {
                     lControlDict.Add("AddNote", Resources.Help___discrepancieslistviewAddNote);
                     lControlDict.Add("PrevAccesses", Resources.Help___discrepancieslistviewPrevAccesses);
                     lControlDict.Add("SelectedNotes", Resources.Help___discrepancieslistviewSelectedNotes);
-                    lControlDict.Add("SelectionSort", Resources.Help___discrepancieslistviewSelectionSort);
+                    lControlDict.Add("EditDiscrepancyListFilterSort", Resources.Help___discrepancieslistviewSelectionSort);
                     lControlDict.Add("Print", Resources.Help___discrepancieslistviewPrint);
                     break;
                 case "userlistview":
-                    lControlDict.Add("SelectionSort", Resources.Help___userlistviewSelectionSort);
+                    lControlDict.Add("EditUserListFilterSort", Resources.Help___userlistviewSelectionSort);
                     lControlDict.Add("Disable", Resources.Help___userlistviewDisable);
                     lControlDict.Add("ResetPin", Resources.Help___userlistviewResetPin);
                     lControlDict.Add("AddTempUser", Resources.Help___userlistviewAddTempUser);
