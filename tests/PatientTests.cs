@@ -94,6 +94,19 @@ namespace NursingWorkStation.Tests {
 		}
 
 		[Fact]
+		public void AQueueKeyPastTheSixteenBitRangeIsReadBack() {
+			Ward.Department();
+			User nurse = Ward.Nurse();
+			MedServerFixture.Sql("select setval('nextqueuekey', 40000)");
+
+			int? queueKey = nurse.QueuedMedOrders(100, 100, 100, 100, null, null);
+			Assert.True(queueKey > 40000);
+			Assert.Contains(nurse.GetQueuedMedOrders(), q => q.QueueKey == queueKey);
+			Assert.False(nurse.IsMedOrderQueuedByAnotherUser(100, 100));
+			Assert.True(nurse.RemoveQueuedMedOrder(queueKey.Value));
+		}
+
+		[Fact]
 		public void EntersAPharmacyCheckCodeByHandOrFindsAnUnusedOne() {
 			Department dept = Ward.Department();
 			User nurse = Ward.Nurse();

@@ -554,11 +554,9 @@ namespace BRILEVIO.Data.DataLayer
                     {
                         QueuedMedOrder order = new QueuedMedOrder();
 
-                        // The queue key is read as a 16-bit value, while the insert binds it as an
-                        // int.
                         int ordinal = rdr.GetOrdinal("queuekey");
                         if (!rdr.IsDBNull(ordinal))
-                            order.QueueKey = rdr.GetInt16(ordinal);
+                            order.QueueKey = rdr.GetInt32(ordinal);
 
                         ordinal = rdr.GetOrdinal("medicationorderkey");
                         if (!rdr.IsDBNull(ordinal))
@@ -655,7 +653,7 @@ namespace BRILEVIO.Data.DataLayer
                     {
                         int ordinal = rdr.GetOrdinal("queuekey");
                         if (!rdr.IsDBNull(ordinal))
-                            order.QueueKey = rdr.GetInt16(ordinal);
+                            order.QueueKey = rdr.GetInt32(ordinal);
 
                         ordinal = rdr.GetOrdinal("medicationorderkey");
                         if (!rdr.IsDBNull(ordinal))

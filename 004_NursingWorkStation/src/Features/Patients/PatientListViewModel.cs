@@ -732,10 +732,13 @@ namespace NursingWorkStation.Features.Patients
             {
                 // With more than one supply every queued entry of the medication order is removed
                 // at once, since each supply was queued separately; otherwise only the row's own
-                // queue key is removed.
+                // queue key is removed. Either way the row reads as unqueued afterwards.
                 if (message.Model.MedOrder.OrderSupplies.Count() > 1)
                 {
                     BRILEVIONode.Instance.LoggedInUser.RemoveQueuedOrdersOfMedorder(message.Model.MedicationOrderKey);
+                    message.Model.QueueKey = null;
+                    foreach (var supplyItem in message.Model.MedOrderSpplies)
+                        supplyItem.QueueKey = null;
                 }
                 else
                 {

@@ -155,6 +155,8 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
                     // copied only after a successful insert.
                     if (PharmacyCheckInfo.InsertPharmacyCode() == false)
                     {
+                        // Only a stored check is handed on when the dialog closes.
+                        PharmacyCheckInfo = null;
                         MsgBox.Show(Properties.Resources.Error_creating_Pharmacy_Check_Code, Properties.Resources.Pharmacy_Check, System.Windows.MessageBoxButton.OK, ColorAccent.Warning);
                     }
                     else
@@ -187,6 +189,7 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
                     string reason = Properties.Resources.Pharmacy_Code_does_not_match_any_active_pharmacy_codes_;
                     // Expiry takes precedence in the message over the generic no-match text.
                     if(wasExpired) reason = Properties.Resources.This_Pharmacy_Code_has_expired_;                                              
+                    PharmacyCheckInfo = null;
                     MsgBox.Show(reason, Properties.Resources.Pharmacy_Check, System.Windows.MessageBoxButton.OK, ColorAccent.Warning);
                 }
                 else 
