@@ -45,6 +45,17 @@ namespace NursingWorkStation.Tests {
 		}
 
 		[Fact]
+		public void ListsTheAccessesOfADispenserSlotAndItsCabinetsIOController() {
+			Discrepancy d = Ward.Department().GetActiveDiscrepancies(24, true).Single(x => x.EventKey == 130);
+			Assert.Equal(ControllerType.VialDispenser, d.SupplyPo.ControllerType);
+
+			var accesses = d.GetPreviousAccesses(DateTime.Now.AddDays(-1));
+
+			Assert.Equal(new[] { 132, 133 }, accesses.Select(a => a.PreviousAccessEvent.EventKey));
+			Assert.Equal("Nolan", accesses[0].User.LastName);
+		}
+
+		[Fact]
 		public void TheActiveWindowCountsWholeDaysOfTheHoursGiven() {
 			Department dept = Ward.Department();
 

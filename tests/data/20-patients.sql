@@ -110,3 +110,15 @@ INSERT INTO dscrplog VALUES (102, 103, 'Count checked.', NULL, 52), (106, 109, '
 INSERT INTO userpatient VALUES (51, 10, 100, localtimestamp - interval '1 hour'), (51, 10, 101, localtimestamp - interval '30 hours');
 INSERT INTO queueorder VALUES (51, 101, NULL, 101, 100, 51, 10, localtimestamp - interval '13 hours', 'A', NULL, NULL),
   (52, 104, NULL, 101, 100, 51, 10, localtimestamp - interval '1 hour', 'A', NULL, NULL);
+-- A vial dispenser (controller 151) and the cabinet's I/O controller (152): discrepancy 130 (resolution 131)
+-- in the dispenser's slot, after a take from that slot (132) and an access through the I/O controller (133).
+INSERT INTO ctrlr VALUES (151, 7, 150, 150, 2, 'Vial dispenser'), (152, 9, 150, 150, 3, 'IO');
+INSERT INTO supplypo (supplypositionkey, controllerkey, logicalposition, physicalposition, supplykey, spdescription)
+  VALUES (153, 151, 1, 1, 101, 'VD-1');
+INSERT INTO event (eventkey, supplypositionkey, supplykey, userkey, eventdate, quantity, eventstatus, linkkey,
+  usercountremaining, systemcountremaining, discrepancyflag, userdispensecount, systemdispensecount, securitykey) VALUES
+  (130, 153, 101, 52, localtimestamp - interval '1 hour', -1, 16, NULL, 3, 4, 'Y', 1, 2, NULL),
+  (131, 153, 101, 52, localtimestamp - interval '30 minutes', 1, 38, 130, NULL, NULL, NULL, NULL, NULL, NULL),
+  (132, 153, 101, 50, localtimestamp - interval '2 hours', -1, 16, NULL, 4, 4, NULL, NULL, NULL, NULL),
+  (133, NULL, NULL, 52, localtimestamp - interval '3 hours', 0, 15, NULL, NULL, NULL, NULL, NULL, NULL, 152);
+INSERT INTO dscrplog VALUES (130, 131, NULL, NULL, NULL);

@@ -171,15 +171,12 @@ namespace BRILEVIO.Data.DataLayer
                         cmd.CommandText += "select e.*, null as spdescription from event e,ctrlr c,ctrlr cp ";
                         cmd.CommandText += "where cp.controllerkey = :controllerKey and ";
                         cmd.CommandText += "e.eventstatus not in (17,19,20,21,23,24,25,26,27,28,29,30,31,32,35,36,38,39,47) ";
-                        // Enum members are concatenated into the SQL text, so this IN list uses
-                        // whatever string each ControllerType member converts to rather than a
-                        // bound value; changing that conversion changes the query.
-                        cmd.CommandText += "and cp.controllertypekey in (" + ControllerType.VialDispenser + "," + ControllerType.SolidsDispenser + "," + ControllerType.VialDispenserFive + "," + ControllerType.SolidsDispenserSeven + ") and ";
+                        cmd.CommandText += "and cp.controllertypekey in (" + (int)ControllerType.VialDispenser + "," + (int)ControllerType.SolidsDispenser + "," + (int)ControllerType.VialDispenserFive + "," + (int)ControllerType.SolidsDispenserSeven + ") and ";
                         cmd.CommandText += ":startDate < e.eventdate and ";
                         cmd.CommandText += "e.eventdate < :endDate and ";
                         cmd.CommandText += "e.securitykey=c.controllerkey and c.dtkey=cp.dtkey and ";
                         cmd.CommandText += "c.cabinetkey = cp.cabinetkey and c.controllertypekey=9 ";
-                        cmd.CommandText += ")) vw ";
+                        cmd.CommandText += ") vw ";
                         cmd.CommandText += "where vw.userkey = u.userkey and ";
                         cmd.CommandText += "vw.visitkey = v.visitkey(+) and ";
                         cmd.CommandText += "v.patientkey=p.patientkey(+) ";

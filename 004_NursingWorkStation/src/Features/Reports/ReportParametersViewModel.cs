@@ -187,9 +187,7 @@ namespace NursingWorkStation.Features.Reports
         /// <returns>Validation result</returns>
         private KeyboardValidationResult ValidateEndDate(string arg)
         {
-            // The end date uses the same validator as the start date, so only the date format is
-            // checked here, not the order of the dates.
-            var validator = new StartDateValidator(new DefaultDateFormatProvider());
+            var validator = new EndDateValidator(new DefaultDateFormatProvider());
             var val = validator.Validate(arg);
             return new KeyboardValidationResult(val.IsValid, ValidatorHelpers.GetErrorDescription(val));
         }

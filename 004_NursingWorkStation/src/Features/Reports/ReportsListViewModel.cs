@@ -243,15 +243,13 @@ namespace NursingWorkStation.Features.Reports
                         if (rn == "Nurse Usage")
                         {
 
-                            // The usage query runs from StartDate to the current time, while
-                            // EndDate is only passed to the report.
-                            printReport = new PrintReport(reportHelper.GetUsage(StartDate, DateTime.Now, "nurse"), rf, rn, true,
+                            printReport = new PrintReport(reportHelper.GetUsage(StartDate, EndDate, "nurse"), rf, rn, true,
                                 StartDate, EndDate);
                             rsuccess = printReport.ReportSuccess;
                         }
                         else if (rn == "Patient Usage")
                         {
-                            printReport = new PrintReport(reportHelper.GetUsage(StartDate, DateTime.Now, "patient"), rf, rn, true,
+                            printReport = new PrintReport(reportHelper.GetUsage(StartDate, EndDate, "patient"), rf, rn, true,
                                 StartDate, EndDate);
 
                             rsuccess = printReport.ReportSuccess;
