@@ -62,6 +62,7 @@ namespace Raltavan.UI.Login.Keyboard
                 }
             }
 
+            EnteredText = Text.Value;
             // View has to be set by the view's Loaded or DataContextChanged handler before this is
             // called, or it throws.
             View.TryClose(true);
