@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using BRILEVIO.Data;
 using BRILEVIO.Data.Model;
 using Xunit;
@@ -148,6 +150,24 @@ namespace NursingWorkStation.Tests {
 			Assert.True(new PharmacyCheck().UpdateQueueOrderRange(queueKey.Value, 2.5m));
 
 			Assert.Equal(2.5m, nurse.GetQueuedMedOrders().Single(q => q.QueueKey == queueKey).SlidingRangeQty);
+		}
+
+		[Fact]
+		public void UnderFrenchCanadianTheDueOrdersUsageRowsAndAFractionalRangeAreFoundAndKept() {
+			CultureInfo before = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-CA"); // as App sets it from DefaultCulture
+			try {
+				List<MedOrder> due = Ward.Patient(100).GetDueMedOrders(true);
+				Assert.Equal(new[] { 100 }, due[0].GiveSchedules.Select(g => g.Key));
+				Assert.Contains(Ward.Department().GetUsage(DateTime.Now.AddDays(-1), DateTime.Now, "patient"), u => u.Event.EventKey == 100);
+
+				User nurse = Ward.Nurse();
+				int? queueKey = nurse.QueuedMedOrders(102, null, 102, 100, null, null);
+				new PharmacyCheck().UpdateQueueOrderRange(queueKey.Value, 4.5m);
+				Assert.Equal(4.5m, nurse.GetQueuedMedOrders().Single(q => q.QueueKey == queueKey).SlidingRangeQty);
+			} finally {
+				Thread.CurrentThread.CurrentCulture = before;
+			}
 		}
 
 		[Fact]

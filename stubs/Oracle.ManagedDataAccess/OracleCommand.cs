@@ -3,6 +3,9 @@
 // the order they were added, as ODP.NET does.
 using System;
 using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Npgsql;
 
 namespace Oracle.ManagedDataAccess.Client
@@ -77,7 +80,28 @@ namespace Oracle.ManagedDataAccess.Client
                 cmd.Parameters.Add(p);
                 return "@" + placeholder;
             });
+            // ODP.NET sets the session's date language from the thread's culture, so the date text
+            // that a 'Mon' mask parses names its month as that culture does; the server reads English.
+            cmd.CommandText = Regex.Replace(cmd.CommandText, @"(\bto_date\s*\(\s*)(?:'([^']*)'|@(p\d+))(?=\s*,\s*'[^']*mon)", m =>
+            {
+                if (!m.Groups[3].Success)
+                    return m.Groups[1].Value + "'" + EnglishMonth(m.Groups[2].Value) + "'";
+                var p = cmd.Parameters[m.Groups[3].Value];
+                if (p.Value is string)
+                    p.Value = EnglishMonth((string)p.Value);
+                return m.Value;
+            }, RegexOptions.IgnoreCase);
             return cmd;
+        }
+
+        private static string EnglishMonth(string date)
+        {
+            var names = CultureInfo.CurrentCulture.DateTimeFormat;
+            var english = CultureInfo.InvariantCulture.DateTimeFormat.AbbreviatedMonthNames;
+            for (int month = 0; month < 12; month++)
+                foreach (string name in new[] { names.AbbreviatedMonthGenitiveNames[month], names.AbbreviatedMonthNames[month] }.Distinct())
+                    date = Regex.Replace(date, @"(?<!\p{L})" + Regex.Escape(name) + @"(?!\p{L})", english[month], RegexOptions.IgnoreCase);
+            return date;
         }
     }
 }

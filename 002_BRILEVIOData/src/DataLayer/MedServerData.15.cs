@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -100,7 +101,7 @@ namespace BRILEVIO.Data.DataLayer
           using (OracleCommand cmd = new OracleCommand())
           {
             cmd.Connection = cn;
-            cmd.CommandText = string.Format(@"update queueorder set SlidingRangeQty = {0} where QueueKey = {1}", slidingRangeQuantity, queueKey);
+            cmd.CommandText = string.Format(CultureInfo.InvariantCulture, @"update queueorder set SlidingRangeQty = {0} where QueueKey = {1}", slidingRangeQuantity, queueKey);
             cmd.CommandType = CommandType.Text;
             cmd.ExecuteNonQuery();
           }

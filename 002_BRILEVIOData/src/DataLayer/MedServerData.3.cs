@@ -1,6 +1,7 @@
 using BRILEVIO.Log;
 using BRILEVIO.Data.Model;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Oracle.ManagedDataAccess.Client;
@@ -62,8 +63,8 @@ namespace BRILEVIO.Data.DataLayer
                 // minus the overdue window and no later than GiveTime plus the late window. Oracle
                 // date arithmetic counts in days, which is why both windows were divided by 24
                 // above. For example, a 1-hour due window gives 0.041666… days.
-                sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') >= (GiveTime - (" + overdueWindowInDays.ToString() + ")) and "); //give schedule is not yet due            
-                sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') <= (GiveTime + (" + lateWindowInDays.ToString() + ")) "); //give schedule is late                                                    
+                sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') >= (GiveTime - (" + overdueWindowInDays.ToString(CultureInfo.InvariantCulture) + ")) and "); //give schedule is not yet due            
+                sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') <= (GiveTime + (" + lateWindowInDays.ToString(CultureInfo.InvariantCulture) + ")) "); //give schedule is late                                                    
                 sb.Append("and GiveStatus != 'L' ");
                 sb.Append("and GiveStatus != 'D' ");
                 sb.Append("and GiveStatus != 'G' ");
@@ -80,13 +81,13 @@ namespace BRILEVIO.Data.DataLayer
                 // windows.
                 if (displayHrsInSeconds == 0)
                 {
-                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') >= (GiveTime - (" + overdueWindowInDays.ToString() + ")) and "); //give schedule is not yet due
-                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') <= (GiveTime + (" + lateWindowInDays.ToString() + ")) "); //give schedule is late                                                
+                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') >= (GiveTime - (" + overdueWindowInDays.ToString(CultureInfo.InvariantCulture) + ")) and "); //give schedule is not yet due
+                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') <= (GiveTime + (" + lateWindowInDays.ToString(CultureInfo.InvariantCulture) + ")) "); //give schedule is late                                                
                 }
                 else
                 {
-                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') >= (GiveTime - (" + displayHrsInDays.ToString() + ")) and "); //give schedule is not yet due
-                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') <= (GiveTime + (" + displayHrsInDays.ToString() + ")) "); //give schedule is late                                                
+                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') >= (GiveTime - (" + displayHrsInDays.ToString(CultureInfo.InvariantCulture) + ")) and "); //give schedule is not yet due
+                    sb.Append("to_date('" + nowDateTime + "','dd-Mon-yyyy hh24:mi:ss') <= (GiveTime + (" + displayHrsInDays.ToString(CultureInfo.InvariantCulture) + ")) "); //give schedule is late                                                
                 }
                 // Unlike ShowDue, this filter keeps 'D' rows, so the All view lists them while the
                 // due list does not.
