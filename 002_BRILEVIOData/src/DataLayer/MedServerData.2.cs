@@ -631,9 +631,9 @@ namespace BRILEVIO.Data.DataLayer
 
             sb.Append("LinkKey is null and ");
             sb.Append("(eventdate > to_date('" + timeLimitStr + "','dd-Mon-yyyy hh24:mi:ss')) ");
-            // The inner query sorts matching events newest first, and the outer filter on rownum =
-            // 1 keeps only the top row, so at most one event row reaches the reader below.
-            sb.Append("order by to_date(eventdate, 'dd-Mon-yyyy hh24:mi:ss') desc) WHERE rownum = 1"); // DT515832
+            // Matching events come oldest first, so the last row read for each supply key below
+            // is its newest event.
+            sb.Append(") dispenseevents order by eventdate asc"); // DT515832
 
             // Run Query, Pluck Out, Return
             try
