@@ -375,7 +375,7 @@ namespace BRILEVIO.Data.DataLayer
                     else if ((letter >= 58) && (letter <= 64)) { bHasSpec = true; }
                     else if ((letter >= 91) && (letter <= 96)) { bHasSpec = true; }
                     else if ((letter >= 123) && (letter <= 126)) { bHasSpec = true; }
-                    pwInvalid = true;
+                    else { pwInvalid = true; }
                 }
             }
 
@@ -522,6 +522,7 @@ namespace BRILEVIO.Data.DataLayer
                     OracleParameter userKeyParm = new OracleParameter("newUserKey", OracleDbType.Int32);
 
                     myComm.Parameters.Add(userKeyParm);
+                    myComm.BindByName = true;
                     myComm.CommandType = System.Data.CommandType.Text;
                     myComm.ExecuteNonQuery();
 
