@@ -306,7 +306,7 @@ namespace BRILEVIO.Data.DataLayer
             BRILEVIO.Log.Logging.Info("GetOutstandingWasteUsageCount enter");
             var startTime = DateTime.Now;
             // count always yields exactly one row, so the loop below runs once.
-            var sql = "select count(eventkey) as owcount from event where outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast";
+            var sql = "select count(eventkey) as owcount from event where outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast / 24";
             int returnVal = 0;
 
             try
@@ -356,7 +356,7 @@ namespace BRILEVIO.Data.DataLayer
             // medicationorderkey IS NOT NULL splits the general count. This count plus the
             // override count equals GetOutstandingWasteUsageCount for the same arguments at the
             // same moment.
-            var sql = "select count(eventkey) as owcount from event where medicationorderkey is not null and outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast";
+            var sql = "select count(eventkey) as owcount from event where medicationorderkey is not null and outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast / 24";
             int returnVal = 0;
 
             try
@@ -399,7 +399,7 @@ namespace BRILEVIO.Data.DataLayer
             var startTime = DateTime.Now;
             // medicationorderkey IS NULL selects the events that are not tied to a medication
             // order.
-            var sql = "select count(eventkey) as owcount from event where medicationorderkey is null and outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast";
+            var sql = "select count(eventkey) as owcount from event where medicationorderkey is null and outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast / 24";
             int returnVal = 0;
 
             try
@@ -448,7 +448,7 @@ namespace BRILEVIO.Data.DataLayer
 
             // The WHERE clause must stay in step with GetOutstandingWasteUsageCount, so that the
             // listed events and the count agree.
-            var sql = "select eventkey, medicationorderkey, outstandingwaste from event where outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast";
+            var sql = "select eventkey, medicationorderkey, outstandingwaste from event where outstandingwaste = 'O' and userkey = :userKey and eventdate > sysdate - :hoursInPast / 24";
 
             try
             {
