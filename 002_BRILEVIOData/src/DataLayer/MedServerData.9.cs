@@ -392,7 +392,7 @@ namespace BRILEVIO.Data.DataLayer
 
                             columnOrdinal = reader.GetOrdinal("dose");
                             if (reader.IsDBNull(columnOrdinal) == false)
-                                supply.Dose = reader.GetInt32(columnOrdinal).ToString();
+                                supply.Dose = reader.GetDecimal(columnOrdinal).ToString();
 
                             columnOrdinal = reader.GetOrdinal("doseunits");
                             if (reader.IsDBNull(columnOrdinal) == false)
