@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Data.OracleClient;
 using Encryption;
 using BRILEVIO.Data.Collections;
@@ -85,7 +86,7 @@ namespace BRILEVIO.Data.Model
         return 0;
       }
       decimal seconds = 0;
-      if (decimal.TryParse(ScheduledOrderStopDate, out seconds))
+      if (decimal.TryParse(ScheduledOrderStopDate, NumberStyles.Number, CultureInfo.InvariantCulture, out seconds))
       {
         seconds = seconds * 3600;
       }
@@ -100,7 +101,7 @@ namespace BRILEVIO.Data.Model
         return 0;
       }
       decimal seconds = 0;
-      if (decimal.TryParse(PRNOrderStopDate, out seconds))
+      if (decimal.TryParse(PRNOrderStopDate, NumberStyles.Number, CultureInfo.InvariantCulture, out seconds))
       {
         seconds = seconds * 3600;
       }
