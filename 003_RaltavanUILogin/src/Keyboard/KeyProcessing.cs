@@ -272,7 +272,7 @@ namespace Raltavan.UI.Login.Keyboard
         /// </summary>
         private static void HandleCharacters(string key, TextBox textBox)
         {
-            if (textBox.Text.Length < textBox.MaxLength)
+            if (textBox.MaxLength == 0 || textBox.Text.Length < textBox.MaxLength)
             {
                 textBox.SelectedText = key;
                 // Setting SelectedText leaves the caret before the inserted text, so it is moved
