@@ -45,6 +45,7 @@ namespace NursingWorkStation
                 {
                     MessageBox.Show(NursingWorkStation.Properties.Resources.An_instance_of_Nursing_WorkStation_is_running_already___);
                     Current.Shutdown();
+                    return;
                 }
 
                 // to display application version in the logs
