@@ -59,7 +59,8 @@ namespace NursingWorkStation.Features.Departments
 
         private void UserDepartments_SelectionChanged(object sender, SelectionChangedEventArgs e) {
             // Only the first added item is read. A change that adds nothing, such as clearing the
-            // selection, makes AddedItems empty and this index throws.
+            // selection, makes AddedItems empty and leaves the stored key as it was.
+            if (e.AddedItems.Count == 0) return;
             var selectedDepartment = (DepartmentListItemViewModel) e.AddedItems[0];
             // Selection is stored on the shared Facility instance, not on the view model, and Ok
             // reads it back from there.
