@@ -271,9 +271,12 @@ namespace NursingWorkStation.Features.Dialogs
                }));
 
             }
-            DefaultInfoText(string.Empty);
-            DisableControls.Value = false;
-            LoginAndCloseDialog(BRILEVIONode.Instance.LoggedInUser);
+            System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+               DefaultInfoText(string.Empty);
+               DisableControls.Value = false;
+               LoginAndCloseDialog(BRILEVIONode.Instance.LoggedInUser);
+            }));
          }
          Waiting = Waiting + ".";
          // The dots cycle from none up to six and then back to none.
