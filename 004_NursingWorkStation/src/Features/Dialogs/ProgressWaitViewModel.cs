@@ -53,6 +53,10 @@ namespace NursingWorkStation.Features.Dialogs
       // Take a slice of failure and timed out
       public void TimedOut()
       {
+         if (WaitResult.UserAborted)
+         {
+            return;
+         }
          WaitResult.TimedOut = true;
          Close();
       }
