@@ -118,13 +118,14 @@ namespace NursingWorkStation.Features.Discrepancies
 
             var process = new Process();
             process.StartInfo = startInfo;
-            process.Start();
+            if (!process.Start())
+                return;
             // Waits for the printing program to settle, then gives it three seconds before
             // closing; if it won't close politely it is killed, which can cut a slow print job
             // short.
-            process.WaitForInputIdle();
+            try { process.WaitForInputIdle(); } catch (InvalidOperationException) { }
             Thread.Sleep(3000);
-            if (!process.CloseMainWindow())
+            if (!process.HasExited && !process.CloseMainWindow())
             {
                 process.Kill();
             }
@@ -162,7 +163,7 @@ namespace NursingWorkStation.Features.Discrepancies
             {
                 case "GenericName":
                     DiscrepanciesList.Clear();
-                    foreach (Discrepancy t in discrepancyInv.OrderBy(t => t.Supply.GenericName))
+                    foreach (Discrepancy t in discrepancyInv.OrderBy(t => t.Supply?.GenericName))
                     {
                         DiscrepanciesList.Add(new DiscrepanciesListItemViewModel(t));
                     }
