@@ -134,17 +134,16 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
                 MedOrderState.Value = MedOrderStates.Unable;
             }
 
-            // Supplies after the first become child rows. The flags below are overwritten per
-            // supply, so they end up reflecting the last supply, not an OR across all of them.
+            // Supplies after the first become child rows with their own sliding-range and
+            // pharmacy-check flags; the order keeps the first supply's and is high-alert if any
+            // supply is.
             if (medOrder.OrderSupplies.Count > 1)
             {
                 for (int i = 1; i < medOrder.OrderSupplies.Count; i++)
                 {
                     MedOrderSpplies.Add( new MedOrderSupplyItemViewModel(medOrder.OrderSupplies[i]));
                     IsMultiSupply.Value = true;
-                    IsHighAlert.Value = medOrder.OrderSupplies[i].SupplyItem.IsHighAlert;
-                    IsPharmacyCheckRequired.Value = medOrder.OrderSupplies[i].SupplyItem.IsPharmacyCheckRequired;
-                    IsSlidingRange.Value = medOrder.OrderSupplies[i].IsSlidingRange;
+                    IsHighAlert.Value = IsHighAlert.Value || medOrder.OrderSupplies[i].SupplyItem.IsHighAlert;
 
                     if (!BRILEVIONode.Instance.LoggedInUser.HasSupplyRight(medOrder.OrderSupplies[i].SupplyItem))
                     {
