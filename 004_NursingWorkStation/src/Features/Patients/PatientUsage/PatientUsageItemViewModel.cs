@@ -65,9 +65,8 @@ namespace NursingWorkStation.Features.Patients.PatientUsage
                 }
                 
             }
-            // Supply is read here before the null check further down, so a null Supply fails at
-            // this line.
-            DrugNameDisplay = usage.Supply.FullDisplayName;
+            // A usage without a supply, as the null check further down allows, shows no name.
+            DrugNameDisplay = usage.Supply != null ? usage.Supply.FullDisplayName : string.Empty;
             bool medOrderEvnt = false;
 
             // An order key counts only when it is positive. Null or zero shows the event as an
