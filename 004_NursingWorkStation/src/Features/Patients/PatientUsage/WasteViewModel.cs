@@ -95,9 +95,8 @@ namespace NursingWorkStation.Features.Patients.PatientUsage
             // A missing or unparsable supply size falls back to 1, so the entered quantity is then
             // compared without scaling.
             decimal size = 1;
-            // This reads Supply without a null check, unlike the constructor. A usage whose Supply
-            // is null reaches this line only after the reason and quantity checks have passed.
-            if(!string.IsNullOrEmpty(selectedUsage.Supply.Size))
+            // A usage whose Supply is null keeps the fallback size of 1.
+            if(!string.IsNullOrEmpty(selectedUsage.Supply?.Size))
             {
                 try
                 {
@@ -118,7 +117,7 @@ namespace NursingWorkStation.Features.Patients.PatientUsage
                 // Converts the available quantity back to the units the user typed, so the limit
                 // shown matches what they entered. Example: 0.4 available times a size of 5 shows
                 // "2".
-                string msg = Properties.Resources.The_maximum_amount_that_can_be_wasted_is + " " + Math.Round(availableQty * size, 3).ToString() + " " + selectedUsage.Supply.SizeUnits;
+                string msg = Properties.Resources.The_maximum_amount_that_can_be_wasted_is + " " + Math.Round(availableQty * size, 3).ToString() + " " + selectedUsage.Supply?.SizeUnits;
                 MsgBox.Show(msg, Properties.Resources.Waste_Qty, MessageBoxButton.OK, ColorAccent.Warning, "");
                 return;
             }
