@@ -388,6 +388,7 @@ namespace NursingWorkStation.Features.Reports
         /// </summary>
         private void LocalReport_SubreportProcessing(object sender, SubreportProcessingEventArgs e)
         {
+            e.DataSources.Clear();
             foreach (string name in e.DataSourceNames)
             {
                 string sqlStatement;
@@ -396,7 +397,6 @@ namespace NursingWorkStation.Features.Reports
                     ReportDataSource reportDataSource = new ReportDataSource();
                     reportDataSource.Name = name;
                     reportDataSource.Value = ReportsHelper.LoadDataTable(m_ConnectionString, sqlStatement);
-                    e.DataSources.Clear();
                     e.DataSources.Add(reportDataSource);
                 }
             }
@@ -423,6 +423,7 @@ namespace NursingWorkStation.Features.Reports
                 sqlStatement = sqlStatement.Replace("@BeginDate", SqlLiteral(m_StartDate + " 00:00:00"));
                 sqlStatement = sqlStatement.Replace("@EndDate", SqlLiteral(m_EndDate + " 23:59:59"));
                 sqlStatement = sqlStatement.Replace("@ReportFilter", SqlLiteral(m_ReportFilter));
+                sqlStatement = sqlStatement.Replace("\r\n", " ").Replace("&gt;", ">").Replace("&lt;", "<");
                 reportDataSource.Value = ReportsHelper.LoadDataTable(m_ConnectionString, sqlStatement);
                 rep.DataSources.Clear();
                 rep.DataSources.Add(reportDataSource);
@@ -792,6 +793,7 @@ namespace NursingWorkStation.Features.Reports
             sqlStatement = sqlStatement.Replace("@BeginDate", SqlLiteral(m_StartDate + " 00:00:00"));
             sqlStatement = sqlStatement.Replace("@EndDate", SqlLiteral(m_EndDate + " 23:59:59"));
             sqlStatement = sqlStatement.Replace("@ReportFilter", SqlLiteral(m_ReportFilter));
+            sqlStatement = sqlStatement.Replace("\r\n", " ").Replace("&gt;", ">").Replace("&lt;", "<");
             reportDataSource.Value = ReportsHelper.LoadDataTable(m_ConnectionString, sqlStatement);
             report.DataSources.Clear();
             report.DataSources.Add(reportDataSource);
