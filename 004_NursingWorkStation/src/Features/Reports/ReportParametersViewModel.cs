@@ -101,15 +101,16 @@ namespace NursingWorkStation.Features.Reports
                 var startTime1 = SelectedStartTime.Value;
                 TimeSpan startTime;
                 // Input longer than six characters is cut to six before parsing. A failed
-                // TryParseExact leaves the time at zero, so the date is taken at midnight with no
-                // error shown.
-                TimeSpan.TryParseExact(GetLimitedValue(startTime1, 6), "hhmmss",
-                    CultureInfo.InvariantCulture, out startTime);
+                // TryParseExact throws, so the error is shown and the range check fails.
+                if (!TimeSpan.TryParseExact(GetLimitedValue(startTime1, 6), "hhmmss",
+                    CultureInfo.InvariantCulture, out startTime))
+                    throw new FormatException();
                 var endDate = Convert.ToDateTime(SelectedEndDate.Value);
                 var endTime1 = SelectedEndTime.Value;
                 TimeSpan endTime;
-                TimeSpan.TryParseExact(GetLimitedValue(endTime1, 6), "hhmmss",
-                    CultureInfo.InvariantCulture, out endTime);
+                if (!TimeSpan.TryParseExact(GetLimitedValue(endTime1, 6), "hhmmss",
+                    CultureInfo.InvariantCulture, out endTime))
+                    throw new FormatException();
                 // The span covers the whole interval. For example, 1 Jan 00:00:00 to 2 Jan
                 // 12:00:00 gives 129600 seconds.
                 ts = endDate + endTime - (startDate + startTime);
