@@ -39,8 +39,8 @@ namespace NursingWorkStation.Features.Reports
         }
 
         /// <summary>
-        /// Shows the report window at once during construction. DataSources is not set by this
-        /// constructor, so the viewer is given a null data source.
+        /// Shows the report window at once during construction. The viewer is given the first
+        /// table of the data set.
         /// </summary>
         public ReportViewModel(DataSet ds, string reportfile, List<string> parameters)
         {
@@ -69,7 +69,7 @@ namespace NursingWorkStation.Features.Reports
             
             var viewBrilevio = new ReportView();
 
-            viewBrilevio.BRILEVIOReports.LocalReport.DataSources.Add(new ReportDataSource("ReportDataSet", DataSources));
+            viewBrilevio.BRILEVIOReports.LocalReport.DataSources.Add(new ReportDataSource("ReportDataSet", DS.Tables[0]));
             viewBrilevio.BRILEVIOReports.LocalReport.ReportPath = ReportFile;
             if (m_Parameters != null)
             {
