@@ -25,10 +25,10 @@ namespace NursingWorkStation.Features.Shell
             var facility = Facility.Instance;
             Department dept = facility.GetCurrentDepartment();
 
-            // A preconfigured workstation takes its timeout from the current department and
-            // otherwise from the facility. The 120 seconds set on the field is replaced here
-            // either way.
-            if (Facility.Instance.IsBRILEVIOPreConfigured)
+            // A preconfigured workstation with a current department takes its timeout from that
+            // department and otherwise from the facility. The 120 seconds set on the field is
+            // replaced here either way.
+            if (Facility.Instance.IsBRILEVIOPreConfigured && dept != null)
                 m_InactivityTimeoutInSeconds = dept.BRILEVIOTimeOut;
             else
                 m_InactivityTimeoutInSeconds = Facility.Instance.BRILEVIOTimeOut;
