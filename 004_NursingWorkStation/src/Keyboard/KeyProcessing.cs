@@ -271,9 +271,8 @@ namespace NursingWorkStation.Keyboard
         /// </summary>
         private static void HandleCharacters(string key, TextBox textBox)
         {
-            // A MaxLength of 0 means no limit in TextBox, but this check then never passes, so
-            // typing only works by replacing a selection.
-            if (textBox.Text.Length < textBox.MaxLength)
+            // A MaxLength of 0 means no limit in TextBox, so insertion is then always allowed.
+            if (textBox.MaxLength == 0 || textBox.Text.Length < textBox.MaxLength)
             {
                 textBox.SelectedText = key;
                 // Moves the caret past the inserted text. This is one step, so it fits
