@@ -44,12 +44,12 @@ namespace NursingWorkStation.Util
 
         public static MessageBoxResult Show(string messageText, string caption, MessageBoxButton button, ColorAccent colorAccent, string errorCode = "")
         {
-            return Show(null, messageText, caption, button, colorAccent, "");
+            return Show(null, messageText, caption, button, colorAccent, errorCode);
         }
 
         public static MessageBoxResult Show(string messageText, string caption, MessageBoxButton button, ColorAccent colorAccent, bool custom, string errorCode = "")
         {
-            return Show(null, messageText, caption, button, colorAccent, custom, "");
+            return Show(null, messageText, caption, button, colorAccent, custom, errorCode);
         }
 
         public static MessageBoxResult Show(Window owner, string messageText, string caption, MessageBoxButton button,
