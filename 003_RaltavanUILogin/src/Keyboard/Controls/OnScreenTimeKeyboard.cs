@@ -169,7 +169,9 @@ namespace Raltavan.UI.Login.Keyboard.Controls
             m_AllOnScreenKeys.ForEach(x => x.OnScreenKeyPress += OnScreenKeyPress);
 
             //Set Primary Font
-            m_AllOnScreenKeys.ForEach(x => x.FontName = new FontFamily("{StaticResource Font}"));
+            var primaryFont = TryFindResource("Font") as FontFamily;
+            if (primaryFont != null)
+                m_AllOnScreenKeys.ForEach(x => x.FontName = primaryFont);
 
             /*Load Wingdings for cursor keys*/
             m_AllOnScreenKeys.Where(onScreenKey => onScreenKey.Key is CursorKey).ToList().ForEach(x => x.FontName = new FontFamily("Wingdings"));
