@@ -5,6 +5,7 @@ using NursingWorkStation.Util;
 using BRILEVIO.Data;
 using BRILEVIO.Data.Model;
 using System;
+using System.Globalization;
 using System.Windows;
 
 namespace NursingWorkStation.Features.Patients.PatientUsage
@@ -100,7 +101,7 @@ namespace NursingWorkStation.Features.Patients.PatientUsage
             {
                 try
                 {
-                    size = Convert.ToDecimal(selectedUsage.Supply.Size);
+                    size = Convert.ToDecimal(selectedUsage.Supply.Size, CultureInfo.InvariantCulture);
                 }
                 catch
                 {
