@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using BRILEVIO.Data;
 using BRILEVIO.Data.Model;
+using NursingWorkStation.Features.Patients.PatientMedOrder;
 using Xunit;
 
 namespace NursingWorkStation.Tests {
@@ -74,6 +75,37 @@ namespace NursingWorkStation.Tests {
 			MedOrderSupply range = all[2].OrderSupplies.Single();
 			Assert.True(range.IsSlidingRange);
 			Assert.Equal(new int?[] { 1, 3 }, new[] { range.MinQuantity, range.MaxQuantity });
+		}
+
+		[Fact]
+		public void EachSupplyOfAMultiSupplyOrderShowsItsOwnNewestDispense() {
+			MedServerFixture.Sql("insert into medordersupply (medicationorderkey, supplykey, dose, doseunits, quantity, supplyform, sequencenumber) values (101, 100, 1, 'mg', 1, 'Vial', 2)");
+			MedServerFixture.Sql("insert into event (eventkey, supplykey, visitkey, userkey, eventdate, quantity, eventstatus, applicationkey) values (190, 101, 100, 50, localtimestamp - interval '3 hours', -1, 16, 150)");
+			try {
+				List<MedOrderSupply> supplies = Ward.Patient(100).GetDueMedOrders(true).Single(o => o.MedicationOrderKey == 101).OrderSupplies;
+
+				Assert.NotNull(supplies.Single(s => s.SupplyItem.SupplyKey == 101).LastDispenseDate);
+				Assert.True(supplies.Single(s => s.SupplyItem.SupplyKey == 100).LastDispenseDate > DateTime.Now.AddMinutes(-90)); // event 100, not 102 or 107
+			} finally {
+				MedServerFixture.Sql("delete from event where eventkey = 190; delete from medordersupply where medicationorderkey = 101 and supplykey = 100");
+			}
+		}
+
+		[Fact]
+		public void AMultiSupplyOrderTakesItsSlidingRangeAndPharmacyCheckFromItsFirstSupply() {
+			Ward.Nurse();
+			List<MedOrder> all = Ward.Patient(100).GetAllMedOrders(true);
+			MedOrder zofranFirst = all.Single(o => o.MedicationOrderKey == 102);
+			MedOrder morphineFirst = all.Single(o => o.MedicationOrderKey == 100);
+			zofranFirst.OrderSupplies.Add(morphineFirst.OrderSupplies[0]);
+			morphineFirst.OrderSupplies.Add(zofranFirst.OrderSupplies[0]);
+
+			var checkedRow = new PatientMedOrderItemViewModel(zofranFirst, null, 100);
+			Assert.True(checkedRow.IsPharmacyCheckRequired.Value);
+			Assert.True(checkedRow.IsSlidingRange.Value);
+
+			var uncheckedRow = new PatientMedOrderItemViewModel(morphineFirst, null, 100);
+			Assert.False(uncheckedRow.IsPharmacyCheckRequired.Value);
 		}
 
 		[Fact]
@@ -165,6 +197,7 @@ namespace NursingWorkStation.Tests {
 				int? queueKey = nurse.QueuedMedOrders(102, null, 102, 100, null, null);
 				new PharmacyCheck().UpdateQueueOrderRange(queueKey.Value, 4.5m);
 				Assert.Equal(4.5m, nurse.GetQueuedMedOrders().Single(q => q.QueueKey == queueKey).SlidingRangeQty);
+				Assert.Equal(5400, new Department(10, "4 West") { ScheduledOrderStopDate = "1.5" }.GetScheduledOrderStopDateInSeconds());
 			} finally {
 				Thread.CurrentThread.CurrentCulture = before;
 			}
@@ -206,6 +239,7 @@ namespace NursingWorkStation.Tests {
 			Usage taken = usage.GetTakenEvents().Single(u => u.Event.EventKey == 100);
 			Assert.DoesNotContain(usage.GetTakenEvents(), u => u.Event.EventKey == 101);
 			Assert.Equal("Morphine", taken.Supply.TradeName);
+			Assert.Equal(2.5m.ToString(), taken.Supply.Dose);
 			Assert.Equal(-2m, taken.Event.Quantity);
 			Assert.Equal(new[] { 101 }, usage.GetLinkedEvents(100).Select(u => u.Event.EventKey));
 		}

@@ -76,6 +76,17 @@ namespace NursingWorkStation.Tests {
 		}
 
 		[Fact]
+		public void OutstandingWasteCountsOnlyWithinTheDepartmentsWarningHours() {
+			Ward.Department(); // department 10 tracks outstanding waste for 4 hours
+			MedServerFixture.Sql("insert into event (eventkey, userkey, eventdate, quantity, eventstatus, outstandingwaste) values (191, 2, localtimestamp - interval '1 hour', -1, 16, 'O'), (192, 2, localtimestamp - interval '5 hours', -1, 16, 'O')");
+			try {
+				Assert.Equal(1, new User { UserKey = 2 }.OutStandingWasteCount);
+			} finally {
+				MedServerFixture.Sql("delete from event where eventkey in (191, 192)");
+			}
+		}
+
+		[Fact]
 		public void LogsInWithASwipedCard() {
 			SecureString swiped = Secure(";55501003=");
 			Assert.True(User.IsBarcodePassword(swiped));

@@ -65,7 +65,7 @@ INSERT INTO medorder (medicationorderkey, visitkey, orderingphysiciankey, medord
   (120, 104, 100, 11, 'ORD120', 101, 'Q6H', localtimestamp - interval '1 day', NULL, 'N', NULL, NULL, NULL, 2, 'mg', 1);
 INSERT INTO medordersupply (medicationorderkey, supplykey, dose, doseunits, quantity, supplyform, sequencenumber,
   minquantity, maxquantity) VALUES
-  (100, 100, 2, 'mg', 1, 'Vial', 1, NULL, NULL), (101, 101, 500, 'mg', 1, 'Tablet', 1, NULL, NULL),
+  (100, 100, 2.5, 'mg', 1, 'Vial', 1, NULL, NULL), (101, 101, 500, 'mg', 1, 'Tablet', 1, NULL, NULL),
   (102, 102, 4, 'mg', 1, 'Tablet', 1, 1, 3), (103, 101, 1, 'mg', 1, 'Tablet', 1, NULL, NULL),
   (104, 101, 1, 'mg', 1, 'Tablet', 1, NULL, NULL), (110, 101, 500, 'mg', 1, 'Tablet', 1, NULL, NULL),
   (120, 100, 2, 'mg', 1, 'Vial', 1, NULL, NULL);
