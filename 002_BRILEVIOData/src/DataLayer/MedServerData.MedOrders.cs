@@ -633,7 +633,7 @@ namespace BRILEVIO.Data.DataLayer
             sb.Append("(eventdate > to_date('" + timeLimitStr + "','dd-Mon-yyyy hh24:mi:ss')) ");
             // Matching events come oldest first, so the last row read for each supply key below
             // is its newest event.
-            sb.Append(") dispenseevents order by eventdate asc"); // DT515832
+            sb.Append(") dispenseevents order by eventdate asc");
 
             // Run Query, Pluck Out, Return
             try

@@ -127,7 +127,7 @@ namespace BRILEVIO.Data.DataLayer
                         int deptKey = GetFirstDepartmentKey();
                         if (deptKey <= 0) return false;
 
-                        //KV-502062 - add unique machine name
+                        // add unique machine name
                         string strnodeNodeName = "BRILEVIO-SHARED";
 
                         if (NodeNameExists(strnodeNodeName))
@@ -319,7 +319,7 @@ namespace BRILEVIO.Data.DataLayer
             // We don't reach PasswordStrengthSatisfied if the new password is invalid.
             if (Facility.Instance.GetNewPasswordVersion() == SystemNewPasswordVersion.Version8)
             {
-                //[KV-523652] : Skip checking password complexity.
+                // Skip checking password complexity.
             }
             else
             {
@@ -379,7 +379,6 @@ namespace BRILEVIO.Data.DataLayer
                 }
             }
 
-            //KV-523652
             if (Facility.Instance.GetNewPasswordVersion() == SystemNewPasswordVersion.Version8)
             {
                 if (pwInvalid)

@@ -106,7 +106,7 @@ namespace BRILEVIO.Data.Model
         private string Temp84Pw { get; set; } = "9999";
 
         // ------------------------------------------------------------------------------------
-        // US10861 - 1/2018: This section of User.cs changed to save new password version (91) as well as the 84 version.
+        // This section of User.cs changed to save new password version (91) as well as the 84 version.
         // ------------------------------------------------------------------------------------
         #region "Password handling functions"
 
@@ -307,7 +307,7 @@ namespace BRILEVIO.Data.Model
         }
 
         /// <summary>
-        ///US10861 - 1/2018: This section of User.cs changed to save new password version (91) as well as the 84 version.
+        /// This section of User.cs changed to save new password version (91) as well as the 84 version.
         /// </summary>
         /// <param name="oldPw"></param>
         /// <param name="newPw"></param>
@@ -435,7 +435,7 @@ namespace BRILEVIO.Data.Model
         }
 
         /// <summary>
-        /// US10861 - 1/2018: This section of User.cs changed to save new password version (91) as well as the 84 version.
+        /// This section of User.cs changed to save new password version (91) as well as the 84 version.
         /// </summary>
         /// <param name="newUserValidation"></param>
         /// <param name="pw"></param>
@@ -535,7 +535,7 @@ namespace BRILEVIO.Data.Model
 
         /// <summary>
         /// constructor that validates password 
-        /// US10861 - 1/2018: This section of User.cs changed to save new password version (91) as well as the 84 version.
+        /// This section of User.cs changed to save new password version (91) as well as the 84 version.
         /// </summary>
         /// <param name="enteredUserName"></param>
         /// <param name="enteredPw"></param>
@@ -601,7 +601,7 @@ namespace BRILEVIO.Data.Model
         /// <summary>
         /// Public comment: Check if anything other than legacy version fails - then check legacy version
         /// Fall through - return false if nothing returns true or if something gets messed up
-        /// US10861 - 1/2018: This section of User.cs changed to save new password version (91) as well as the 84 version.
+        /// This section of User.cs changed to save new password version (91) as well as the 84 version.
         /// </summary>
         public bool UserPasswordValid(System.Security.SecureString pw)
         {
@@ -1276,7 +1276,7 @@ namespace BRILEVIO.Data.Model
         }
 
         /// <summary>
-        /// US11923 - 9/25/18: Allow institutions to disable stranding waste and allow
+        /// Allow institutions to disable stranding waste and allow
         /// waste tracking for medication, override and/or all verify users
         /// This method gets called after waste the User.OutStandingWasteCount property.
         /// We are using a property here so that we don't have to remember to call
