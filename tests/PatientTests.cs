@@ -147,7 +147,7 @@ namespace NursingWorkStation.Tests {
 			int? queueKey = nurse.QueuedMedOrders(102, 103, 102, 100, null, null);
 
 			var typed = new PharmacyCheck { Code = "MAN1", ApprovingPharmacist = "Pat Pharm", CreationDate = DateTime.Now,
-				ExpirationDate = DateTime.Now, StatusKey = 159, PatientKey = 100, UserKey = nurse.UserKey, SupplyKey = 102, DepartmentKey = dept.Key };
+				ExpirationDate = DateTime.Now, StatusKey = (int)PharmacyCheckStatus.Used, PatientKey = 100, UserKey = nurse.UserKey, SupplyKey = 102, DepartmentKey = dept.Key };
 			Assert.True(typed.InsertPharmacyCode());
 			Assert.Equal("Pat Pharm|159|50", MedServerFixture.Sql("select approvingpharmacist, statuskey, userkey from pharmacycheck where code = 'MAN1' and pharmacycheckkey = " + typed.PharmacyCheckKey));
 

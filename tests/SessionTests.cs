@@ -176,7 +176,7 @@ namespace NursingWorkStation.Tests {
 			User user = new User(userId, Secure(Password));
 			string message = null;
 
-			Assert.Equal(minLength, Facility.Instance.GetMultiFacility(false).GetMinPwLength(user.HasAccess(16)));
+			Assert.Equal(minLength, Facility.Instance.GetMultiFacility(false).GetMinPwLength(user.HasAccess((int)AccessRight.Administrate)));
 			Assert.False(user.ChangePassword(Secure(Password), Secure(weak), ref message));
 			Assert.Equal(Resources.Password_change_failed_ + " " + expected, message);
 		}

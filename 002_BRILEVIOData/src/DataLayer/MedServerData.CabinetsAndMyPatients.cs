@@ -122,7 +122,7 @@ namespace BRILEVIO.Data.DataLayer
                     OracleCommand command = new OracleCommand
                     {
                         Connection = connection,
-						CommandText = "SELECT a.applicationkey, a.apptypekey, a.applicationname, a.versionnumber, a.lastlogindate, a.applicationstatus, n.nodekey, n.nodename, n.ipaddress FROM node n, application a, dtcfg WHERE n.departmentkey = " + key + " and n.nodekey = a.nodekey and a.apptypekey = " + 10 + " and a.applicationstatus = 'A' and a.applicationkey = dtcfg.dtkey ",
+						CommandText = "SELECT a.applicationkey, a.apptypekey, a.applicationname, a.versionnumber, a.lastlogindate, a.applicationstatus, n.nodekey, n.nodename, n.ipaddress FROM node n, application a, dtcfg WHERE n.departmentkey = " + key + " and n.nodekey = a.nodekey and a.apptypekey = " + (int)AppType.DisplayTerminal + " and a.applicationstatus = 'A' and a.applicationkey = dtcfg.dtkey ",
 						CommandType = CommandType.Text
                     };
                     OracleDataReader reader = command.ExecuteReader();
@@ -624,7 +624,7 @@ namespace BRILEVIO.Data.DataLayer
                     connection.Open();
                     OracleCommand command = new OracleCommand();
                     command.Connection = connection;
-                    command.CommandText = "SELECT pc.pharmacycheckkey, pc.approvingpharmacist, pc.code, pc.creationdate, pc.expirationdate, pc.statuskey, pc.patientkey, pc.userkey, pc.supplykey, s.supplytradename, s.supplygenericname, s.itemcode, s.supplyform, s.supplysize, s.supplysizeunits, s.supplystrength, s.ndccode, s.customerdefinedclasskey, s.deaclass, c.description FROM pharmacycheck pc, supply s, customerdefinedclass c WHERE (pc.code = :pharmacyCode) and (pc.statuskey = " + 157 + ") and (pc.departmentkey = " + deptKey + ") and (pc.patientkey = " + patientKey + ") and (pc.supplykey = " + supplyKey + ") and (pc.supplykey = s.supplykey) and (s.customerdefinedclasskey = c.customerdefinedclasskey (+)) ";
+                    command.CommandText = "SELECT pc.pharmacycheckkey, pc.approvingpharmacist, pc.code, pc.creationdate, pc.expirationdate, pc.statuskey, pc.patientkey, pc.userkey, pc.supplykey, s.supplytradename, s.supplygenericname, s.itemcode, s.supplyform, s.supplysize, s.supplysizeunits, s.supplystrength, s.ndccode, s.customerdefinedclasskey, s.deaclass, c.description FROM pharmacycheck pc, supply s, customerdefinedclass c WHERE (pc.code = :pharmacyCode) and (pc.statuskey = " + (int)PharmacyCheckStatus.Active + ") and (pc.departmentkey = " + deptKey + ") and (pc.patientkey = " + patientKey + ") and (pc.supplykey = " + supplyKey + ") and (pc.supplykey = s.supplykey) and (s.customerdefinedclasskey = c.customerdefinedclasskey (+)) ";
                     // The code is bound as a parameter, while the other values are inlined
                     // integers. A null code becomes DBNull, and "=" against NULL matches no row,
                     // so the result is -1.

@@ -40,23 +40,23 @@ namespace BRILEVIO.Data.DataLayer
                     // Rows with these statuses are dropped, except that 16, 105 and 92 are kept
                     // again by the clauses below when the row has no linkkey. A status added here
                     // without a matching clause is excluded outright.
-                    queryCommand.CommandText += "((eventstatus not in (" + 12 + ", ";
-                    queryCommand.CommandText += 21 + ", ";
-                    queryCommand.CommandText += 22 + ", ";
-                    queryCommand.CommandText += 20 + ", ";
-                    queryCommand.CommandText += 23 + ", ";
-                    queryCommand.CommandText += 24 + ", ";
-                    queryCommand.CommandText += 72 + ", ";
-                    queryCommand.CommandText += 16 + ", ";
-                    queryCommand.CommandText += 92 + ", ";
-                    queryCommand.CommandText += 96 + ", ";
-                    queryCommand.CommandText += 105 + ")) or ";
+                    queryCommand.CommandText += "((eventstatus not in (" + (int)EventStatus.TakenAdjusted + ", ";
+                    queryCommand.CommandText += (int)EventStatus.WastedAdjusted + ", ";
+                    queryCommand.CommandText += (int)EventStatus.ReturnAdjusted + ", ";
+                    queryCommand.CommandText += (int)EventStatus.TakenXFerOut + ", ";
+                    queryCommand.CommandText += (int)EventStatus.WastedXferOut + ", ";
+                    queryCommand.CommandText += (int)EventStatus.ReturnXFerOut + ", ";
+                    queryCommand.CommandText += (int)EventStatus.CancelEvent + ", ";
+                    queryCommand.CommandText += (int)EventStatus.Taken + ", ";
+                    queryCommand.CommandText += (int)EventStatus.DispensePatientSpecific + ", ";
+                    queryCommand.CommandText += (int)EventStatus.CancelPatientSpecific + ", ";
+                    queryCommand.CommandText += (int)EventStatus.DispenseClosedVisit + ")) or ";
                     // These three statuses appear in the exclusion list too, so only their
                     // unlinked rows come back; a linked row with one of them is always filtered
                     // out.
-                    queryCommand.CommandText += "((eventstatus = " + 16 + " and linkkey is null) or ";
-                    queryCommand.CommandText += "(eventstatus = " + 105 + " and linkkey is null) or ";
-                    queryCommand.CommandText += "(eventstatus = " + 92 + " and linkkey is null))) and ";
+                    queryCommand.CommandText += "((eventstatus = " + (int)EventStatus.Taken + " and linkkey is null) or ";
+                    queryCommand.CommandText += "(eventstatus = " + (int)EventStatus.DispenseClosedVisit + " and linkkey is null) or ";
+                    queryCommand.CommandText += "(eventstatus = " + (int)EventStatus.DispensePatientSpecific + " and linkkey is null))) and ";
 
                     // sysdate minus a number subtracts days in Oracle, so the hour window is
                     // passed as a fraction of a day: 36 hours becomes 1.5 days. eventdate is

@@ -329,9 +329,9 @@ namespace BRILEVIO.Data.DataLayer
                         if (!reader.IsDBNull(ordinal))
                         {
                             int val = reader.GetInt32(ordinal);
-                            if (val == 2) u.Patient.VisitStatus = VisitStatus.Visit_OnHold;
-                            else if (val == 1) u.Patient.VisitStatus = VisitStatus.Visit_Open;
-                            else if (val == 3) u.Patient.VisitStatus = VisitStatus.Visit_Closed;
+                            if (val == (int)VisitStatus.Visit_OnHold) u.Patient.VisitStatus = VisitStatus.Visit_OnHold;
+                            else if (val == (int)VisitStatus.Visit_Open) u.Patient.VisitStatus = VisitStatus.Visit_Open;
+                            else if (val == (int)VisitStatus.Visit_Closed) u.Patient.VisitStatus = VisitStatus.Visit_Closed;
                             else u.Patient.VisitStatus = VisitStatus.Visit_Open;
                         }
                         else
@@ -420,7 +420,7 @@ namespace BRILEVIO.Data.DataLayer
                             int visitStatus = reader.GetInt32(ordinal);
                             // The query admits only open and on-hold visits, so every non-2 value
                             // here is mapped to open.
-                            if (visitStatus == 2) p.VisitStatus = VisitStatus.Visit_OnHold;
+                            if (visitStatus == (int)VisitStatus.Visit_OnHold) p.VisitStatus = VisitStatus.Visit_OnHold;
                             else p.VisitStatus = VisitStatus.Visit_Open;
                         }
                         else p.VisitStatus = VisitStatus.Visit_NULL;

@@ -22,7 +22,7 @@ namespace BRILEVIO.Data.Model
         {
             computerName = string.Empty;
             // AutoConfigure is true only for 11, so this default of 14 is not auto-configured.
-            AppTypeKey = 14;
+            AppTypeKey = (int)AppType.NursingWorkStation;
             deptKey = 0;
         }
 
@@ -91,7 +91,7 @@ namespace BRILEVIO.Data.Model
         {
             get
             {
-                if (AppTypeKey == 11) return true;                    
+                if (AppTypeKey == (int)AppType.AdministrativeWorkStation) return true;                    
                 else return false;
             }
         }

@@ -346,7 +346,7 @@ namespace BRILEVIO.Data.Model
             string replaceMessage = string.Empty;
 
             var unencryptedReplacedPw = ReplacePasswordCharsLegacy(newPw);
-            if (!data.PasswordStrengthSatisfied(newPw, HasAccess(16), ref replaceMessage))
+            if (!data.PasswordStrengthSatisfied(newPw, HasAccess((int)AccessRight.Administrate), ref replaceMessage))
             {
                 failMessage = Properties.Resources.Password_change_failed_ + " " + replaceMessage;
                 return false;
@@ -1127,21 +1127,21 @@ namespace BRILEVIO.Data.Model
             switch (supply.DEAClass)
             {
                 case DEALevel.DEALegend:
-                    return HasAccess(38);
+                    return HasAccess((int)AccessRight.DEALegend);
                 case DEALevel.DEAOTC:
-                    return HasAccess(37);
+                    return HasAccess((int)AccessRight.DEAOTC);
                 case DEALevel.DEASchedule1:
-                    return HasAccess(26);
+                    return HasAccess((int)AccessRight.DEASchedule1);
                 case DEALevel.DEASchedule2:
-                    return HasAccess(10);
+                    return HasAccess((int)AccessRight.DEASchedule2);
                 case DEALevel.DEASchedule3:
-                    return HasAccess(11);
+                    return HasAccess((int)AccessRight.DEASchedule3);
                 case DEALevel.DEASchedule4:
-                    return HasAccess(12);
+                    return HasAccess((int)AccessRight.DEASchedule4);
                 case DEALevel.DEASchedule5:
-                    return HasAccess(13);
+                    return HasAccess((int)AccessRight.DEASchedule5);
                 case DEALevel.DEASchedule6:
-                    return HasAccess(19);
+                    return HasAccess((int)AccessRight.DEASchedule6);
                 case DEALevel.Unknown:
                     return false;
                 default:
@@ -1205,7 +1205,7 @@ namespace BRILEVIO.Data.Model
                 return false;
             if (unsecuredPw.Length == 0)
                 return false;
-            if ((unsecuredPw[0] == Convert.ToChar(59)) && ((unsecuredPw[unsecuredPw.Length - 1] == Convert.ToChar(61))))
+            if ((unsecuredPw[0] == (char)BarcodeReaderToken.Start) && ((unsecuredPw[unsecuredPw.Length - 1] == (char)BarcodeReaderToken.End)))
                 return true;
             else return false;
         }

@@ -202,7 +202,7 @@ namespace NursingWorkStation.Features.Dialogs
                     Int32 minPwLength = 4;
                     if (Facility.Instance.GetNewPasswordVersion() == SystemNewPasswordVersion.Version9)
                     {
-                        minPwLength = Facility.Instance.GetMultiFacility(false).GetMinPwLength(user.HasAccess(16));
+                        minPwLength = Facility.Instance.GetMultiFacility(false).GetMinPwLength(user.HasAccess((int)AccessRight.Administrate));
                     }
                     
                     if (new NetworkCredential("", dbNewPassword).Password.Length < minPwLength)
@@ -262,9 +262,8 @@ namespace NursingWorkStation.Features.Dialogs
         public void GetOldPasswordFromKeyboard()
         {
             KeyboardText keyboardText = new KeyboardText();
-            // 104 matches PasswordMaximumLength; the keyboard result replaces the field only when
-            // not cancelled.
-            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Password, OldSqlPassword.Value, Resources.Password, 104, Resources.Enter_Password);
+            // The keyboard result replaces the field only when not cancelled.
+            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Password, OldSqlPassword.Value, Resources.Password, PasswordMaximumLength, Resources.Enter_Password);
 
             if (result.WasCancelled == false)
             {
@@ -274,7 +273,7 @@ namespace NursingWorkStation.Features.Dialogs
         public void GetPasswordFromKeyboard()
         {
             KeyboardText keyboardText = new KeyboardText();
-            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Password, SqlPassword.Value, Resources.Password, 104, Resources.Enter_Password);
+            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Password, SqlPassword.Value, Resources.Password, PasswordMaximumLength, Resources.Enter_Password);
 
             if (result.WasCancelled == false)
             {
@@ -284,7 +283,7 @@ namespace NursingWorkStation.Features.Dialogs
         public void GetConfirmPasswordFromKeyboard()
         {
             KeyboardText keyboardText = new KeyboardText();
-            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Password, ConfirmSqlPassword.Value, Resources.Password, 104, Resources.Enter_Password);
+            KeyTextResult result = keyboardText.GetKeyboardInput(KeyboardTypes.Password, ConfirmSqlPassword.Value, Resources.Password, PasswordMaximumLength, Resources.Enter_Password);
 
             if (result.WasCancelled == false)
             {

@@ -144,7 +144,7 @@ namespace NursingWorkStation.Features.Patients.PatientMedOrder
                         ApprovingPharmacist = name,
                         CreationDate = DateTime.Now,
                         ExpirationDate = DateTime.Now,
-                        StatusKey = 159,
+                        StatusKey = (int)BRILEVIO.Data.PharmacyCheckStatus.Used,
                         PatientKey = PatientKey,
                         UserKey = BRILEVIONode.Instance.LoggedInUser.UserKey,
                         SupplyKey = SupplyKey,
