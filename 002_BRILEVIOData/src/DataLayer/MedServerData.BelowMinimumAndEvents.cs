@@ -28,7 +28,7 @@ namespace BRILEVIO.Data.DataLayer
             // propagates to the caller instead of being logged.
             try
             {
-                using (var conn = new OracleConnection(((NetworkCredential)new NetworkCredential("", DBInfo.ConnectionString)).Password))
+                using (var conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand cmd = new OracleCommand();
@@ -178,7 +178,7 @@ namespace BRILEVIO.Data.DataLayer
             {
                 var qry = "INSERT INTO BELNONOR.EVENT (EVENTKEY, SUPPLYPOSITIONKEY, SUPPLYKEY, VISITKEY,PROCEDUREKEY, MEDICATIONORDERKEY, REASONKEY, USERKEY, PHYSICIANKEY, WITNESSUSERKEY,EVENTDATE, QUANTITY, UPCOUNTS, DOWNCOUNTS, EVENTSTATUS, LINKKEY, UNUSEDAMOUNT, UNUSEDUNITS, USERCOUNTREMAINING, SYSTEMCOUNTREMAINING,DISCREPANCYFLAG, ROUTEKEY, SITEKEY, RESOLUTION, BILLINGSTATUS, CHARTINGSTATUS, SECURITYKEY, USERDISPENSECOUNT, SYSTEMDISPENSECOUNT, PHYSICALPOSITIONKEY,ORIGINALSCR, EVENTPOSTDATE, APPLICATIONKEY, AUTORESOLVEDEVENTKEY, LOCATIONKEY, WITHDRAWAPPKEY, FORMKEY, GIVESCHEDULEKEY, DISPENSEGROUP, DISPENSEVERIFIED, SESSIONID, ORIGINALSUPPLYKEY, NOTEKEY, ALLERGYDISPLAYED, PHARMACYCHECKKEY) VALUES (:EVENTKEY, :SUPPLYPOSITIONKEY, :SUPPLYKEY, :VISITKEY, :PROCEDUREKEY, :MEDICATIONORDERKEY, :REASONKEY, :USERKEY, :PHYSICIANKEY, :WITNESSUSERKEY,:EVENTDATE, :QUANTITY, :UPCOUNTS, :DOWNCOUNTS, :EVENTSTATUS, :LINKKEY, :UNUSEDAMOUNT, :UNUSEDUNITS, :USERCOUNTREMAINING, :SYSTEMCOUNTREMAINING,:DISCREPANCYFLAG, :ROUTEKEY, :SITEKEY, :RESOLUTION, :BILLINGSTATUS, :CHARTINGSTATUS, :SECURITYKEY, :USERDISPENSECOUNT, :SYSTEMDISPENSECOUNT,:PHYSICALPOSITIONKEY,:ORIGINALSCR, :EVENTPOSTDATE, :APPLICATIONKEY, :AUTORESOLVEDEVENTKEY, :LOCATIONKEY, :WITHDRAWAPPKEY, :FORMKEY, :GIVESCHEDULEKEY, :DISPENSEGROUP, :DISPENSEVERIFIED, :SESSIONID, :ORIGINALSUPPLYKEY, :NOTEKEY, :ALLERGYDISPLAYED, :PHARMACYCHECKKEY)";
 
-                using (var conn = new OracleConnection(((NetworkCredential)new NetworkCredential("", DBInfo.ConnectionString)).Password))
+                using (var conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand cmd = new OracleCommand();
@@ -203,8 +203,8 @@ namespace BRILEVIO.Data.DataLayer
                     cmd.Parameters.Add("RESOLUTION", DBNull.Value);
                     // New events are always written with billing and charting status "0", whatever
                     // the event object holds.
-                    cmd.Parameters.Add("BILLINGSTATUS", (string)"0");
-                    cmd.Parameters.Add("CHARTINGSTATUS", (string)"0");
+                    cmd.Parameters.Add("BILLINGSTATUS", "0");
+                    cmd.Parameters.Add("CHARTINGSTATUS", "0");
                     cmd.Parameters.Add("SECURITYKEY", DBNull.Value);
                     cmd.Parameters.Add("USERDISPENSECOUNT", newEvent.UserDispenseCount.HasValue ? (object)newEvent.UserDispenseCount.GetValueOrDefault() : DBNull.Value);
                     cmd.Parameters.Add("SYSTEMDISPENSECOUNT", newEvent.SystemDispenseCount.HasValue ? (object)newEvent.SystemDispenseCount.GetValueOrDefault() : DBNull.Value);
@@ -269,7 +269,7 @@ namespace BRILEVIO.Data.DataLayer
         {
             try
             {
-                using (var conn = new OracleConnection(((NetworkCredential)new NetworkCredential("", DBInfo.ConnectionString)).Password))
+                using (var conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand cmd = new OracleCommand();
@@ -306,7 +306,7 @@ namespace BRILEVIO.Data.DataLayer
 
             try
             {
-                using (var conn = new OracleConnection(((NetworkCredential)new NetworkCredential("", DBInfo.ConnectionString)).Password))
+                using (var conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand cmd = new OracleCommand();
@@ -336,7 +336,7 @@ namespace BRILEVIO.Data.DataLayer
         {
             try
             {
-                using (var conn = new OracleConnection(((NetworkCredential)new NetworkCredential("", DBInfo.ConnectionString)).Password))
+                using (var conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleDataAdapter da = new OracleDataAdapter();
@@ -383,7 +383,7 @@ namespace BRILEVIO.Data.DataLayer
             int departmentKey = Facility.Instance.GetCurrentDepartment(false).Key;
             try
             {
-                using (var conn = new OracleConnection(((NetworkCredential)new NetworkCredential("", DBInfo.ConnectionString)).Password))
+                using (var conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand cmd = new OracleCommand();

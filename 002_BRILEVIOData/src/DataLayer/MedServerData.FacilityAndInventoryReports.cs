@@ -181,7 +181,7 @@ where (dt.departmentkey = :departmentKey) and (sp.supplypostatus = 'A')";
                         // typed DataSet columns, so the database values must fit those integer
                         // ranges or the read throws.
                         if (!MedDR.IsDBNull(ord))
-                            r.LOCATIONKEY = (decimal)MedDR.GetInt32(ord);
+                            r.LOCATIONKEY = MedDR.GetInt32(ord);
 
                         ord = MedDR.GetOrdinal("SUPPLYTRADENAME");
                         if (!MedDR.IsDBNull(ord))
@@ -193,7 +193,7 @@ where (dt.departmentkey = :departmentKey) and (sp.supplypostatus = 'A')";
 
                         ord = MedDR.GetOrdinal("SUPPLYKEY");
                         if (!MedDR.IsDBNull(ord))
-                            r.SUPPLYKEY = (decimal)MedDR.GetInt32(ord);
+                            r.SUPPLYKEY = MedDR.GetInt32(ord);
 
                         ord = MedDR.GetOrdinal("SUPPLYSTRENGTH");
                         if (!MedDR.IsDBNull(ord))
@@ -233,15 +233,15 @@ where (dt.departmentkey = :departmentKey) and (sp.supplypostatus = 'A')";
 
                         ord = MedDR.GetOrdinal("SPMINIMUMQUANTITY");
                         if (!MedDR.IsDBNull(ord))
-                            r.SPMINIMUMQUANTITY = (decimal)MedDR.GetInt16(ord);
+                            r.SPMINIMUMQUANTITY = MedDR.GetInt16(ord);
 
                         ord = MedDR.GetOrdinal("SPMAXIMUMQUANTITY");
                         if (!MedDR.IsDBNull(ord))
-                            r.SPMAXIMUMQUANTITY = (decimal)MedDR.GetInt16(ord);
+                            r.SPMAXIMUMQUANTITY = MedDR.GetInt16(ord);
 
                         ord = MedDR.GetOrdinal("LOGICALPOSITION");
                         if (!MedDR.IsDBNull(ord))
-                            r.LOGICALPOSITION = (decimal)MedDR.GetInt16(ord);
+                            r.LOGICALPOSITION = MedDR.GetInt16(ord);
 
                         ord = MedDR.GetOrdinal("COMPARTMENT");
                         if (!MedDR.IsDBNull(ord))
@@ -263,7 +263,7 @@ where (dt.departmentkey = :departmentKey) and (sp.supplypostatus = 'A')";
 
                         ord = MedDR.GetOrdinal("DEACLASS");
                         if (!MedDR.IsDBNull(ord))
-                            r.DEACLASS = (decimal)MedDR.GetInt16(ord);
+                            r.DEACLASS = MedDR.GetInt16(ord);
 
                         ord = MedDR.GetOrdinal("DESCRIPTION");
                         if (!MedDR.IsDBNull(ord))
@@ -271,11 +271,11 @@ where (dt.departmentkey = :departmentKey) and (sp.supplypostatus = 'A')";
 
                         ord = MedDR.GetOrdinal("INVENTORYTYPEKEY");
                         if (!MedDR.IsDBNull(ord))
-                            r.INVENTORYTYPEKEY = (decimal)MedDR.GetInt16(ord);
+                            r.INVENTORYTYPEKEY = MedDR.GetInt16(ord);
 
                         ord = MedDR.GetOrdinal("INVENTORYSTATUSKEY");
                         if (!MedDR.IsDBNull(ord))
-                            r.INVENTORYSTATUSKEY = (decimal)MedDR.GetInt16(ord);
+                            r.INVENTORYSTATUSKEY = MedDR.GetInt16(ord);
 
                         // Rows are added as they are read, so an exception partway through leaves
                         // the rows read so far in the table.

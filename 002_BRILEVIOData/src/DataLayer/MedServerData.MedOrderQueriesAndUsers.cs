@@ -373,7 +373,7 @@ namespace BRILEVIO.Data.DataLayer
                     commErrorLog.CommandText = errorLogSQL;
                     // The message text is bound as a parameter. The other values are numbers
                     // formatted into the SQL.
-                    commErrorLog.Parameters.Add("message", (object)message);
+                    commErrorLog.Parameters.Add("message", message);
                     commErrorLog.CommandType = CommandType.Text;
                     commErrorLog.ExecuteNonQuery();
                 }
@@ -507,7 +507,7 @@ namespace BRILEVIO.Data.DataLayer
                     commValidateUser.Connection = conn;
                     commValidateUser.BindByName = true;
                     commValidateUser.CommandText = sql;
-                    commValidateUser.Parameters.Add("cardNumber", (object)enteredCardNumber);
+                    commValidateUser.Parameters.Add("cardNumber", enteredCardNumber);
                     commValidateUser.CommandType = CommandType.Text;
                     OracleDataReader reader = commValidateUser.ExecuteReader();
                     if (reader.HasRows)
@@ -725,7 +725,7 @@ namespace BRILEVIO.Data.DataLayer
                         // The command object is reused after its reader was opened. The new
                         // parameter is added to the same Parameters collection.
                         commApp.CommandText = String.Format("update application set versionnumber=:versionNumber WHERE ApplicationKey={0}", BRILEVIONode.Instance.ApplicationKey);
-                        commApp.Parameters.Add("versionNumber", (object)currentVersion);
+                        commApp.Parameters.Add("versionNumber", currentVersion);
                         commApp.CommandType = CommandType.Text;
                         commApp.ExecuteNonQuery();
                     }

@@ -547,7 +547,7 @@ namespace BRILEVIO.Data.DataLayer
                             // Give status is a character code. It is kept only if it is a defined
                             // GiveScheduleStatus value.
                             if (Enum.IsDefined(typeof(GiveScheduleStatus), (int)status))
-                                newSchedule.Status = (GiveScheduleStatus)(int)status;
+                                newSchedule.Status = (GiveScheduleStatus)status;
                         }
 
                         retVal.Add(newSchedule);

@@ -155,7 +155,7 @@ namespace BRILEVIO.Data.DataLayer
                     OracleCommand cmd = new OracleCommand();
                     cmd.Connection = connection;
                     cmd.CommandText =
-                        "select next" + tableName.ToString() + "key.nextval from dual";
+                        "select next" + tableName + "key.nextval from dual";
                     cmd.CommandType = System.Data.CommandType.Text;
                     OracleDataReader reader = cmd.ExecuteReader();
                     // The result of Read is not checked. This relies on a select from dual always

@@ -54,7 +54,7 @@ namespace BRILEVIO.Data.DataLayer
 					// must match the Oracle "Mon" format, which depends on the current culture and
 					// the session language agreeing.
 					orCommand.Parameters.Add(new OracleParameter("creationdate", newUserValidation.creationDate.ToString("dd-MMM-yyyy HH:mm:ss")));
-					orCommand.Parameters.Add(new OracleParameter("version", Convert.ToString(newUserValidation.version)));
+					orCommand.Parameters.Add(new OracleParameter("version", newUserValidation.version));
 					orCommand.Parameters.Add(new OracleParameter("resetpw", newResetPasswordString));
 					orCommand.Parameters.Add(new OracleParameter("status", statusString));
 					orCommand.ExecuteNonQuery();

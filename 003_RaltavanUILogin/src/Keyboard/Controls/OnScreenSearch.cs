@@ -408,7 +408,7 @@ namespace Raltavan.UI.Login.Keyboard.Controls
             Children.Add(section1);
 
             //Add all logical keys
-            m_AllLogicalKeys.AddRange(from OnScreenKey x in keys select x.Key);
+            m_AllLogicalKeys.AddRange(from x in keys select x.Key);
 
             //Add all OnScreenKeys
             m_AllOnScreenKeys.AddRange(section1.Keys);
