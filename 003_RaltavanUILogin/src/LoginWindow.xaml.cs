@@ -42,10 +42,10 @@ namespace Raltavan.UI.Login
             this.LoginControl.ResizeCallback = this.ResizeCallback;
         }
 
-        private void ResizeCallback(int i)
+        private void ResizeCallback(int errorHeight)
         {
             // Height is the height at load plus the error area, e.g. 360 + 37 = 397.
-            this.Height = this.m_DefaultHeight + i;
+            this.Height = this.m_DefaultHeight + errorHeight;
         }
 
         [DllImport("user32.dll", SetLastError = true)]

@@ -204,8 +204,8 @@ namespace NursingWorkStation
                             // BugFix_97046 Code release issue with multiple check-in or check-out
                             if (ConfigurationManager.AppSettings["UseSSLConnection"].ToString() != "NWSSSLValue")
                             {
-                                bool brilevioBool = ConfigurationManager.AppSettings["UseSSLConnection"] != null ? Convert.ToBoolean(ConfigurationManager.AppSettings["UseSSLConnection"]) : false;
-                                if (brilevioBool)
+                                bool useSslConnection = ConfigurationManager.AppSettings["UseSSLConnection"] != null ? Convert.ToBoolean(ConfigurationManager.AppSettings["UseSSLConnection"]) : false;
+                                if (useSslConnection)
                                 {
                                     fa.ConnectionProtocol = "TCPS";
                                 }

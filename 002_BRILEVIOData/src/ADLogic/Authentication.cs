@@ -72,8 +72,8 @@ namespace BRILEVIO.Data.ADLogic
                         return ADResult.Invalid;
                     }
 
-                    PrincipalSearcher ador = new PrincipalSearcher(adUser);        // looks up userprincipal only
-                    foreach (var aduser in ador.FindAll())
+                    PrincipalSearcher searcher = new PrincipalSearcher(adUser);        // looks up userprincipal only
+                    foreach (var aduser in searcher.FindAll())
                     {
                         UserPrincipal user = aduser as UserPrincipal;
 
@@ -129,8 +129,8 @@ namespace BRILEVIO.Data.ADLogic
                         return ADResult.InvalidNonLookupID;
                     }
 
-                    PrincipalSearcher ador = new PrincipalSearcher(adUser);        // looks up userprincipal only
-                    foreach (var aduser in ador.FindAll())
+                    PrincipalSearcher searcher = new PrincipalSearcher(adUser);        // looks up userprincipal only
+                    foreach (var aduser in searcher.FindAll())
                     {
                         UserPrincipal user = aduser as UserPrincipal;
                         if (user != null)

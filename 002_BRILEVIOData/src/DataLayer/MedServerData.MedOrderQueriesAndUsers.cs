@@ -406,11 +406,11 @@ namespace BRILEVIO.Data.DataLayer
                     // wins. With no row, the object is unchanged.
                     while (drphy.Read())
                     {
-                        int ordACCESSKEY = drphy.GetInt32(drphy.GetOrdinal("AccessKey"));
+                        int accessKey = drphy.GetInt32(drphy.GetOrdinal("AccessKey"));
                         // Field values are copied only when the row's AccessKey is a defined
                         // AccessRight value. Otherwise the physician object is left as it was. A
                         // null AccessKey makes GetInt32 throw, and the exception is logged.
-                        if (Enum.IsDefined(typeof(AccessRight), ordACCESSKEY))
+                        if (Enum.IsDefined(typeof(AccessRight), accessKey))
                         {
                             int ord = drphy.GetOrdinal("PHYSICIANFIRSTNAME");
                             if (!drphy.IsDBNull(ord))

@@ -69,9 +69,9 @@ namespace BRILEVIO.Data.DataLayer
                 }
                 
             }
-            catch (Exception cxc4)
+            catch (Exception ex)
             {
-                BRILEVIO.Log.Logging.Fatal(cxc4);
+                BRILEVIO.Log.Logging.Fatal(ex);
             }
 
             return retVal;
@@ -85,7 +85,7 @@ namespace BRILEVIO.Data.DataLayer
         public Lot GetLotInfo(int supplyPositionKey, int lotKey)
         {
             int ord;
-            string retVal = string.Format(@"select s.lotnumber,s.expirationdate from supplylot s inner join supplypolot p 
+            string sql = string.Format(@"select s.lotnumber,s.expirationdate from supplylot s inner join supplypolot p 
                         on s.lotkey = p.lotkey and s.supplykey = p.supplykey
                         where p.supplypositionkey = {0} and p.lotkey = {1}", supplyPositionKey, lotKey);
             // create blank lot object
@@ -102,7 +102,7 @@ namespace BRILEVIO.Data.DataLayer
 
                     OracleCommand cmd = new OracleCommand();
                     cmd.Connection = con;
-                    cmd.CommandText = retVal;
+                    cmd.CommandText = sql;
 
                     cmd.CommandType = CommandType.Text;
 
@@ -132,9 +132,9 @@ namespace BRILEVIO.Data.DataLayer
 
 
             }
-            catch (Exception cxc4)
+            catch (Exception ex)
             {
-                BRILEVIO.Log.Logging.Fatal(cxc4);
+                BRILEVIO.Log.Logging.Fatal(ex);
             }
             return lot;
         }

@@ -173,10 +173,10 @@ namespace BRILEVIO.Data.DataLayer
             {
                 string cmdText = "select mspw, mspwupper, creationdate, resetpw from uservalidation where (userkey = :userkey) order by creationdate desc";
                 int maxUserPw = Facility.Instance.GetMultiFacility(false).MaxPreviousPw;
-                int minUserPwDate = Facility.Instance.GetMultiFacility(false).MinPreviousPwDays;
+                int minPreviousPwDays = Facility.Instance.GetMultiFacility(false).MinPreviousPwDays;
                 // The cutoff is now minus MinPreviousPwDays; a value of 0 gives now, so only a
                 // password created in the future would fail the age check.
-                DateTime maxAgeDate = DateTime.Now.AddDays(-1 * minUserPwDate);
+                DateTime maxAgeDate = DateTime.Now.AddDays(-1 * minPreviousPwDays);
 				using (OracleConnection orConnection = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
 				{
 
@@ -249,7 +249,7 @@ namespace BRILEVIO.Data.DataLayer
 								{
 									// still past password                                    
 									usedPw = true;
-									Logging.Info("Change Password - new password entered is within last " + minUserPwDate.ToString() + " days of previous passwords");
+									Logging.Info("Change Password - new password entered is within last " + minPreviousPwDays.ToString() + " days of previous passwords");
 
 								}
 							}

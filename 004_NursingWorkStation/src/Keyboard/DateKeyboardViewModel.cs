@@ -33,7 +33,7 @@ namespace NursingWorkStation.Keyboard
         private readonly string m_OriginalText;
         private readonly Func<string, KeyboardValidationResult> m_Validator;
         private readonly string m_dateFormatter;
-        public DateKeyboardViewModel(string title, DateTime currentValue, string watermark, string dateFormatProvider, Func<string, KeyboardValidationResult> validator)
+        public DateKeyboardViewModel(string title, DateTime currentValue, string watermark, string dateFormat, Func<string, KeyboardValidationResult> validator)
         {
             if (string.IsNullOrWhiteSpace(title))
             {
@@ -45,13 +45,13 @@ namespace NursingWorkStation.Keyboard
 
             // The date format string supplied by the caller. It is used both for the initial text
             // and for every later SetDate.
-            m_OriginalText = currentValue.ToString(dateFormatProvider);
+            m_OriginalText = currentValue.ToString(dateFormat);
 
             Text = new UIObservable<string>(m_OriginalText);
             m_Validator = validator;
 
             DisplayName = title;
-            m_dateFormatter = dateFormatProvider;
+            m_dateFormatter = dateFormat;
             InitialDate = currentValue;
 
             ShowDay = new UIObservable<bool>(true);

@@ -93,12 +93,12 @@ namespace NursingWorkStation.Keyboard
         /// <param name="currentValue">Current date</param>
         /// <param name="title">Title of the window</param>
         /// <param name="watermark">Watermark help text</param>
-        /// <param name="dateFormatProvider">Date string format</param>
+        /// <param name="dateFormat">Date string format</param>
         /// <param name="validator">Validator that will be used to validate the input</param>
         /// <returns>Keyboard text result</returns>
-        public KeyTextResult GetDateInput(DateTime currentValue, string title, string watermark, string dateFormatProvider, Func<string, KeyboardValidationResult> validator)
+        public KeyTextResult GetDateInput(DateTime currentValue, string title, string watermark, string dateFormat, Func<string, KeyboardValidationResult> validator)
         {
-            return ShowKeyboard(new DateKeyboardViewModel(title, currentValue, watermark, dateFormatProvider, validator));
+            return ShowKeyboard(new DateKeyboardViewModel(title, currentValue, watermark, dateFormat, validator));
         }
 
         /// <summary>

@@ -139,10 +139,10 @@ namespace NursingWorkStation.Util
             {
                 foreach (XmlNode childNode in xmlNodes.ChildNodes)
                 {
-                    XmlNode groupNode = childNode.SelectSingleNode("./pf:ReportName", namespaceManager);
-                    if (groupNode != null)
+                    XmlNode reportNameNode = childNode.SelectSingleNode("./pf:ReportName", namespaceManager);
+                    if (reportNameNode != null)
                     {
-                        string subReportName = groupNode.InnerXml;
+                        string subReportName = reportNameNode.InnerXml;
                         string value = FillSubreportValue(subReportName);
                         m_SubReportList.Add(subReportName, value);
                         m_hasSubreport = true;
@@ -199,9 +199,9 @@ namespace NursingWorkStation.Util
                 {
                     foreach (XmlNode childNode in groupNodes.ChildNodes)
                     {
-                        XmlNode groupNode1 = childNode.SelectSingleNode("./pf:Label", namespaceManager);
-                        XmlNode groupNode = childNode.SelectSingleNode("./pf:Value", namespaceManager);
-                        if (groupNode1 != null && groupNode != null) m_GroupValueList.Add(groupNode1.InnerXml, groupNode.InnerXml);
+                        XmlNode labelNode = childNode.SelectSingleNode("./pf:Label", namespaceManager);
+                        XmlNode valueNode = childNode.SelectSingleNode("./pf:Value", namespaceManager);
+                        if (labelNode != null && valueNode != null) m_GroupValueList.Add(labelNode.InnerXml, valueNode.InnerXml);
                     }
                 }
             }

@@ -1,5 +1,4 @@
 using System;
-using LL = Raltavan.UI.Login.Keyboard.LogicalKeys;
 using Raltavan.UI.Login.Keyboard.LogicalKeys;
 
 namespace Raltavan.UI.Login.Keyboard.Controls

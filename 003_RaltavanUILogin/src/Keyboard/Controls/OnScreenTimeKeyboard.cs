@@ -97,12 +97,12 @@ namespace Raltavan.UI.Login.Keyboard.Controls
             m_Sections = new ObservableCollection<OnScreenKeyboardSection>();
 
             var section1 = new OnScreenKeyboardSection();
-            var clipkeys = new ObservableCollection<OnScreenKey>();
+            var timeKeys = new ObservableCollection<OnScreenKey>();
 
             // Starting at 12 makes the first key read "12:00 AM". Hours carry no leading zero,
             // e.g. "9:30 PM".
             var hour = 12;
-            var minvalue = "";
+            var minutes = "";
 
 
             string meridianValue = "AM";
@@ -123,30 +123,30 @@ namespace Raltavan.UI.Login.Keyboard.Controls
                 for (int j = 0; j < 6; j++)
                 {
                     // Even columns are on the hour and odd columns on the half hour.
-                    minvalue = j % 2 == 0 ? "00" : "30";
+                    minutes = j % 2 == 0 ? "00" : "30";
 
-                    clipkeys.Add(new OnScreenKey
+                    timeKeys.Add(new OnScreenKey
                         {
                             GridRow = i,
                             GridColumn = j,
-                            Key = new VirtualKey(VirtualKeyCode.Character, hour.ToString() + ":" + minvalue + " " + meridianValue)
+                            Key = new VirtualKey(VirtualKeyCode.Character, hour.ToString() + ":" + minutes + " " + meridianValue)
                         });
 
                     // The hour advances only after a :30 key, and 12 wraps to 1.
-                    if (String.Compare(minvalue, "30") == 0)
+                    if (String.Compare(minutes, "30") == 0)
                         hour = hour == 12 ? 1 : hour + 1;
                 }
             }
 
             // Enter sits alone on its own row below the eight time rows.
-            clipkeys.Add(
+            timeKeys.Add(
              new OnScreenKey
              {
                  GridRow = 8,
                  Key = new VirtualKey(VirtualKeyCode.Return, "Enter")
              });
 
-            ObservableCollection<OnScreenKey> keys = new ObservableCollection<OnScreenKey>(clipkeys);
+            ObservableCollection<OnScreenKey> keys = new ObservableCollection<OnScreenKey>(timeKeys);
 
 
 

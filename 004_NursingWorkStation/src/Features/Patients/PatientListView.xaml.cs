@@ -49,13 +49,13 @@ namespace NursingWorkStation.Features.Patients
             if (string.IsNullOrWhiteSpace(message.SearchText))
                 return;
 
-            var vm = Patients.ItemsSource as ObservableCollection<PatientListItemViewModel>;
-            if (vm == null)
+            var patients = Patients.ItemsSource as ObservableCollection<PatientListItemViewModel>;
+            if (patients == null)
                 return;
 
             // Case-insensitive prefix match on last name. The first match in list order is
             // scrolled into view; the selection is not changed.
-            var patientModel = vm.FirstOrDefault(x => x.LastName.ToLower().StartsWith(message.SearchText.ToLower()));
+            var patientModel = patients.FirstOrDefault(x => x.LastName.ToLower().StartsWith(message.SearchText.ToLower()));
             if (patientModel == null)
                 return;
 

@@ -44,7 +44,7 @@ namespace NursingWorkStation.Features.Patients
         public UIObservable<bool> HasUnScheduledMedOrders { get; set; }
         public UIObservable<bool> HasMedOrders { get; set; }
         public UIObservable<bool> HasQueuedOrders { get; set; }
-        public UIObservable<bool> HasUsage { get; set; }
+        public UIObservable<bool> HasNoUsage { get; set; }
         public UIObservable<bool> IsUsageSelected { get; set; }
         public UIObservable<bool> IsMedOrdersSelected { get; set; }
         public UIObservable<bool> QueuingEnabled { get; set; }
@@ -62,7 +62,7 @@ namespace NursingWorkStation.Features.Patients
             HasUnScheduledMedOrders = new UIObservable<bool>(false);
             IsMedOrdersSelected = new UIObservable<bool>(false);
             HasQueuedOrders = new UIObservable<bool>(false);
-            HasUsage = new UIObservable<bool>(false);
+            HasNoUsage = new UIObservable<bool>(false);
             IsUsageSelected = new UIObservable<bool>(false);
             QueuingEnabled = new UIObservable<bool>(true);
             QueuingTabWidth = new UIObservable<int>(100);
@@ -467,9 +467,8 @@ namespace NursingWorkStation.Features.Patients
                 PatientUsageList rawTakenEvents = patient.GetAllPatientUsage(doRefresh);
                 PatientUsageList takenEvents = rawTakenEvents.GetTakenEvents();
 
-                // HasUsage is true when the patient has no usage events at all, so it reads as an
-                // "empty" flag despite its name.
-                HasUsage.Value = rawTakenEvents.Count == 0;
+                // HasNoUsage is true when the patient has no usage events at all.
+                HasNoUsage.Value = rawTakenEvents.Count == 0;
                 foreach (var item in takenEvents)
                 {
                     PatientUsageList relatedEvents = rawTakenEvents.GetLinkedEvents(item.Event.EventKey);
@@ -481,7 +480,7 @@ namespace NursingWorkStation.Features.Patients
                 PatientUsageList rawTakenEvents = patient.GetAllPatientUsage(doRefresh);
                 PatientUsageList takenEvents = rawTakenEvents.GetTakenEvents();
 
-                HasUsage.Value = rawTakenEvents.Count == 0;
+                HasNoUsage.Value = rawTakenEvents.Count == 0;
                 foreach (var item in takenEvents)
                 {
                     PatientUsageList relatedEvents = rawTakenEvents.GetLinkedEvents(item.Event.EventKey);

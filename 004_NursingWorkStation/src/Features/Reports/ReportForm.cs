@@ -225,18 +225,18 @@ namespace NursingWorkStation.Features.Reports
                 Control[] findControlResult = reportViewer1.Controls.Find("ReportToolBar", true);
                 if (findControlResult != null && findControlResult.Length > 0 && findControlResult[0].Controls.Count > 0)
                 {
-                    ToolStrip toolStrip1 = findControlResult[0].Controls[0] as ToolStrip;
-                    if (toolStrip1 != null)
+                    ToolStrip viewerToolStrip = findControlResult[0].Controls[0] as ToolStrip;
+                    if (viewerToolStrip != null)
                     {
-                        m_firstPage = (ToolStripButton)toolStrip1.Items["firstPage"];
-                        m_previousPage = (ToolStripButton)toolStrip1.Items["previousPage"];
-                        m_currentPage = (ToolStripTextBox)toolStrip1.Items["currentPage"];
-                        m_labelOf = (ToolStripLabel)toolStrip1.Items["labelOf"];
-                        m_totalPages = (ToolStripLabel)toolStrip1.Items["totalPages"];
-                        m_nextPage = (ToolStripButton)toolStrip1.Items["nextPage"];
-                        m_lastPage = (ToolStripButton)toolStrip1.Items["lastPage"];
-                        m_print = (ToolStripButton)toolStrip1.Items["print"];
-                        m_printPreview = (ToolStripButton)toolStrip1.Items["printPreview"];
+                        m_firstPage = (ToolStripButton)viewerToolStrip.Items["firstPage"];
+                        m_previousPage = (ToolStripButton)viewerToolStrip.Items["previousPage"];
+                        m_currentPage = (ToolStripTextBox)viewerToolStrip.Items["currentPage"];
+                        m_labelOf = (ToolStripLabel)viewerToolStrip.Items["labelOf"];
+                        m_totalPages = (ToolStripLabel)viewerToolStrip.Items["totalPages"];
+                        m_nextPage = (ToolStripButton)viewerToolStrip.Items["nextPage"];
+                        m_lastPage = (ToolStripButton)viewerToolStrip.Items["lastPage"];
+                        m_print = (ToolStripButton)viewerToolStrip.Items["print"];
+                        m_printPreview = (ToolStripButton)viewerToolStrip.Items["printPreview"];
                     }
                 }
 
@@ -310,18 +310,18 @@ namespace NursingWorkStation.Features.Reports
                 Control[] findControlResult = reportViewer1.Controls.Find("ReportToolBar", true);
                 if (findControlResult != null && findControlResult.Length > 0 && findControlResult[0].Controls.Count > 0)
                 {
-                    ToolStrip toolStrip1 = findControlResult[0].Controls[0] as ToolStrip;
-                    if (toolStrip1 != null)
+                    ToolStrip viewerToolStrip = findControlResult[0].Controls[0] as ToolStrip;
+                    if (viewerToolStrip != null)
                     {
-                        m_firstPage = (ToolStripButton)toolStrip1.Items["firstPage"];
-                        m_previousPage = (ToolStripButton)toolStrip1.Items["previousPage"];
-                        m_currentPage = (ToolStripTextBox)toolStrip1.Items["currentPage"];
-                        m_labelOf = (ToolStripLabel)toolStrip1.Items["labelOf"];
-                        m_totalPages = (ToolStripLabel)toolStrip1.Items["totalPages"];
-                        m_nextPage = (ToolStripButton)toolStrip1.Items["nextPage"];
-                        m_lastPage = (ToolStripButton)toolStrip1.Items["lastPage"];
-                        m_print = (ToolStripButton)toolStrip1.Items["print"];
-                        m_printPreview = (ToolStripButton)toolStrip1.Items["printPreview"];
+                        m_firstPage = (ToolStripButton)viewerToolStrip.Items["firstPage"];
+                        m_previousPage = (ToolStripButton)viewerToolStrip.Items["previousPage"];
+                        m_currentPage = (ToolStripTextBox)viewerToolStrip.Items["currentPage"];
+                        m_labelOf = (ToolStripLabel)viewerToolStrip.Items["labelOf"];
+                        m_totalPages = (ToolStripLabel)viewerToolStrip.Items["totalPages"];
+                        m_nextPage = (ToolStripButton)viewerToolStrip.Items["nextPage"];
+                        m_lastPage = (ToolStripButton)viewerToolStrip.Items["lastPage"];
+                        m_print = (ToolStripButton)viewerToolStrip.Items["print"];
+                        m_printPreview = (ToolStripButton)viewerToolStrip.Items["printPreview"];
                     }
                 }
 
@@ -374,9 +374,9 @@ namespace NursingWorkStation.Features.Reports
 
                 string sqlStatement = sqlString;
                 sqlStatement = sqlStatement.Replace("@ReportFilter", SqlLiteral(m_ReportFilter));
-                string[] g = ReportsHelper.GetAllListItems(m_ConnectionString, sqlStatement);
+                string[] listItems = ReportsHelper.GetAllListItems(m_ConnectionString, sqlStatement);
                 comboFilter.Items.Add("All");
-                comboFilter.Items.AddRange(g);
+                comboFilter.Items.AddRange(listItems);
                 labelFilter.Text = filterField;
                 comboFilter.Text = "All";
             }
@@ -541,17 +541,17 @@ namespace NursingWorkStation.Features.Reports
             printDoc.PrinterSettings.DefaultPageSettings.Landscape = m_reportHelper.Landscape;
 
 
-            String pkInstalledPrinters = "";
+            String installedPrinter = "";
             // Finds the default printer by trying each installed printer in turn. If none is the
             // default, printerName stays empty, IsValid is false, and the error message is shown
             // instead.
             for (int i = 0; i < PrinterSettings.InstalledPrinters.Count; i++)
             {
-                pkInstalledPrinters = PrinterSettings.InstalledPrinters[i].ToString();
-                printDoc.PrinterSettings.PrinterName = pkInstalledPrinters;
+                installedPrinter = PrinterSettings.InstalledPrinters[i].ToString();
+                printDoc.PrinterSettings.PrinterName = installedPrinter;
                 if (printDoc.PrinterSettings.IsDefaultPrinter)
                 {
-                    printerName = pkInstalledPrinters;
+                    printerName = installedPrinter;
                 }
             }
 

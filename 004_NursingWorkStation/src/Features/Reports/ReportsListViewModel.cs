@@ -165,16 +165,16 @@ namespace NursingWorkStation.Features.Reports
                 {
                     var reportCode = "";
                     reportCode = r.Split(new char[] { ',' })[0];
-                    var frgDir = new DirectoryInfo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\" + BelnoNorCultureInfo.ReportsLanguage + "\\");
+                    var reportDir = new DirectoryInfo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\" + BelnoNorCultureInfo.ReportsLanguage + "\\");
                     // The pattern has a leading wildcard, so any prefixed copy of the report is
                     // removed.
-                    foreach (var file in frgDir.GetFiles("*" + reportCode + " 90.pdf"))
+                    foreach (var file in reportDir.GetFiles("*" + reportCode + " 90.pdf"))
                     {
                         Logging.Info("Deleting Report: " + file.Name);
                         file.Delete();
                     }
-                    frgDir = new DirectoryInfo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\" + BelnoNorCultureInfo.ReportsLanguage + "\\");
-                    foreach (var file in frgDir.GetFiles("*Discrepancy Resolution.pdf"))
+                    reportDir = new DirectoryInfo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\" + BelnoNorCultureInfo.ReportsLanguage + "\\");
+                    foreach (var file in reportDir.GetFiles("*Discrepancy Resolution.pdf"))
                     {
                         Logging.Info("Deleting Report: " + file.Name);
                         file.Delete();
@@ -197,8 +197,8 @@ namespace NursingWorkStation.Features.Reports
         {
             try
             {
-                var frgDir = new DirectoryInfo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\Orig\\" + BelnoNorCultureInfo.ReportsLanguage + "\\");
-                foreach (var file in frgDir.GetFiles(ReportFileName + " 90.rdlc"))
+                var reportDir = new DirectoryInfo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\Orig\\" + BelnoNorCultureInfo.ReportsLanguage + "\\");
+                foreach (var file in reportDir.GetFiles(ReportFileName + " 90.rdlc"))
                 {
                     file.CopyTo(BRILEVIONode.Instance.ApplicationPath + "\\Reports\\" + BelnoNorCultureInfo.ReportsLanguage + "\\" + ReportFileName + " 90.rdlc", true);
                 }

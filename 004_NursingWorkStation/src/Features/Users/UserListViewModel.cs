@@ -57,7 +57,7 @@ namespace NursingWorkStation.Features.Users
 
         public UIObservable<string> SelectedExpirationDate { get; set; }
 
-        public UIObservable<string> SelectedProfileKey { get; set; }
+        public UIObservable<string> SelectedUserKey { get; set; }
 
         private UserListItemViewModel SelectedUserListItem { get; set; }
 
@@ -96,7 +96,7 @@ namespace NursingWorkStation.Features.Users
             SelectedUserName = new UIObservable<string>();
             SelectedADUserName = new UIObservable<string>();
             SelectedExpirationDate = new UIObservable<string>();
-            SelectedProfileKey = new UIObservable<string>();
+            SelectedUserKey = new UIObservable<string>();
             IsEditingUser = new UIObservable<bool>();
             IsEditingUser.Value = false;
 
@@ -177,8 +177,8 @@ namespace NursingWorkStation.Features.Users
         /// </summary>
         private void GetUserListandSort(string sortKey)
         {
-            var facility = Facility.Instance.GetCurrentDepartment();
-            var departmentUsers = facility.GetDepartmentUsers(true);
+            var department = Facility.Instance.GetCurrentDepartment();
+            var departmentUsers = department.GetDepartmentUsers(true);
 
             _sortKey = sortKey;
             switch (sortKey)
@@ -310,7 +310,7 @@ namespace NursingWorkStation.Features.Users
 
             // The user key is stored as text. ResetPin, Disable, Edit and the expiration methods
             // all parse it back, and each does nothing if it does not parse.
-            SelectedProfileKey.Value = SelectedUserListItem.UserKey.ToString();
+            SelectedUserKey.Value = SelectedUserListItem.UserKey.ToString();
 
             // Access rights load at background priority, after the selection has rendered. The
             // lambda reads SelectedUserListItem when it runs, not when it is queued.
@@ -324,10 +324,10 @@ namespace NursingWorkStation.Features.Users
 		/// </summary>
 		public void ResetPin()
 		{
-			int profileKey;
-			if (Int32.TryParse(SelectedProfileKey.Value, out profileKey))
+			int userKey;
+			if (Int32.TryParse(SelectedUserKey.Value, out userKey))
 			{
-				bool success = BRILEVIONode.Instance.LoggedInUser.ResetUser(profileKey);
+				bool success = BRILEVIONode.Instance.LoggedInUser.ResetUser(userKey);
 
 				if (!success)
 				{ MsgBox.Show(Properties.Resources.Unable_to_Reset_User_Password, Properties.Resources.User_Maintenance, MessageBoxButton.OK, ColorAccent.Warning, ""); }
@@ -395,13 +395,13 @@ namespace NursingWorkStation.Features.Users
         /// </summary>
         public void Disable()
         {
-            int profileKey;
+            int userKey;
             bool success = false;
-            if (Int32.TryParse(SelectedProfileKey.Value, out profileKey))
+            if (Int32.TryParse(SelectedUserKey.Value, out userKey))
             {
                 if (!IsDisabledUser.Value)
                 {
-                    success = BRILEVIONode.Instance.LoggedInUser.Disable(profileKey);
+                    success = BRILEVIONode.Instance.LoggedInUser.Disable(userKey);
                     IsDisabledUser.Value = true;
 
                     // FirstOrDefault is dereferenced without a null check, so the selected user
@@ -424,7 +424,7 @@ namespace NursingWorkStation.Features.Users
                     UserList.Where(i => i.UserDetailItem.UserKey == SelectedUserDetail.UserKey).FirstOrDefault()
                       .UserDetailItem.DisableLoginFlag = "";
 
-                    success = BRILEVIONode.Instance.LoggedInUser.Enable(profileKey);
+                    success = BRILEVIONode.Instance.LoggedInUser.Enable(userKey);
                     IsDisabledUser.Value = false;
 
                     if (success)
@@ -495,11 +495,11 @@ namespace NursingWorkStation.Features.Users
         /// </summary>
         public void MakePermanent()
         {
-            int profileKey;
+            int userKey;
             bool success = false;
-            if (Int32.TryParse(SelectedProfileKey.Value, out profileKey))
+            if (Int32.TryParse(SelectedUserKey.Value, out userKey))
             {
-                success = BRILEVIONode.Instance.LoggedInUser.RemoveExpirationOtherUser(profileKey);
+                success = BRILEVIONode.Instance.LoggedInUser.RemoveExpirationOtherUser(userKey);
                 if (!success)
                 {
                     MsgBox.Show(Properties.Resources.Unable_to_save_changes, Properties.Resources.User_Maintenance, MessageBoxButton.OK, ColorAccent.Warning, "");
@@ -516,13 +516,13 @@ namespace NursingWorkStation.Features.Users
 
         public void ChangeExpiration()
         {
-            int profileKey;
+            int userKey;
             bool success = false;
-            if (Int32.TryParse(SelectedProfileKey.Value, out profileKey))
+            if (Int32.TryParse(SelectedUserKey.Value, out userKey))
             {
                 // This sends the list item's current expiration, not the edited text in
                 // SelectedExpirationDate, while the local update below parses the edited text.
-                success = BRILEVIONode.Instance.LoggedInUser.ChangeExpiration(profileKey, SelectedUserListItem.UserExpirationDate);
+                success = BRILEVIONode.Instance.LoggedInUser.ChangeExpiration(userKey, SelectedUserListItem.UserExpirationDate);
                 if (!success)
                 {
                     MsgBox.Show(Properties.Resources.Unable_to_save_changes, Properties.Resources.User_Maintenance, MessageBoxButton.OK, ColorAccent.Warning, "");
@@ -582,9 +582,9 @@ namespace NursingWorkStation.Features.Users
             }
             else
             {
-                int profileKey;
+                int userKey;
                 bool success = false;
-                if (Int32.TryParse(SelectedProfileKey.Value, out profileKey))
+                if (Int32.TryParse(SelectedUserKey.Value, out userKey))
                 {
                     // The fields are written into the shared UserDetail before validation. A
                     // failed check returns with the list item's detail already changed in memory.
@@ -606,7 +606,7 @@ namespace NursingWorkStation.Features.Users
                         return;
                     }
                     // Valid Card Entry
-                    if (BRILEVIONode.Instance.LoggedInUser.EditUserCheck(SelectedCardNumber.Value, profileKey))
+                    if (BRILEVIONode.Instance.LoggedInUser.EditUserCheck(SelectedCardNumber.Value, userKey))
                     {
                         MsgBox.Show(Properties.Resources.Card_ID_Already_Exists, Properties.Resources.User_Maintenance, MessageBoxButton.OK, ColorAccent.Warning, "");
                         return;
@@ -635,10 +635,10 @@ namespace NursingWorkStation.Features.Users
 
                     try
                     {
-                        if (Int32.TryParse(SelectedProfileKey.Value, out profileKey))
+                        if (Int32.TryParse(SelectedUserKey.Value, out userKey))
                         {
                             if (IsTempUser.Value)
-                                success = BRILEVIONode.Instance.LoggedInUser.ChangeExpiration(profileKey,
+                                success = BRILEVIONode.Instance.LoggedInUser.ChangeExpiration(userKey,
                                     DateTime.ParseExact(SelectedExpirationDate.Value, dateFormat, CultureInfo.InvariantCulture)
                                 );
                         }
