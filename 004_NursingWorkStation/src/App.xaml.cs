@@ -58,7 +58,7 @@ namespace NursingWorkStation
 
                 // Constructing the bootstrapper opens the startup progress window, which is given
                 // DbConnect to read the database and ward settings.
-                AppBootstrapper w = new AppBootstrapper();
+                new AppBootstrapper();
 
                 // Brings the taskbar back when the process ends, whether or not kiosk mode hid it.
                 AppDomain.CurrentDomain.ProcessExit += new EventHandler(CurrentDomain_ProcessExit);

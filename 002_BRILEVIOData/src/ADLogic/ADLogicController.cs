@@ -281,8 +281,7 @@ namespace BRILEVIO.Data.ADLogic
                         XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
                         using (XmlReader reader = XmlReader.Create(ss, settings))
                         {
-                            List<UserCredential> offlineUsers = (List<UserCredential>)xs.Deserialize(reader);
-                            return offlineUsers;
+                            return (List<UserCredential>)xs.Deserialize(reader);
                         }
                     }
                     catch (InvalidOperationException)

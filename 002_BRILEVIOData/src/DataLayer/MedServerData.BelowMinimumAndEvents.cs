@@ -247,7 +247,7 @@ namespace BRILEVIO.Data.DataLayer
                     cmd.Parameters.Add("SYSTEMCOUNTREMAINING", newEvent.SystemCountRemaining.HasValue ? (object)newEvent.SystemCountRemaining.GetValueOrDefault() : DBNull.Value);
 
 
-                    Int32 ret = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
                 }
 
             }

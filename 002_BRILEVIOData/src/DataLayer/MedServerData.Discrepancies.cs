@@ -20,8 +20,7 @@ namespace BRILEVIO.Data.DataLayer
                 // The connection string is carried in the Password of a NetworkCredential with an
                 // empty user name and read back just before opening the connection; every method
                 // in this class opens its connection this way.
-                NetworkCredential tmp = new NetworkCredential("", DBInfo.ConnectionString);
-                using (OracleConnection conn = new OracleConnection(tmp.Password))
+                using (OracleConnection conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand cmd = new OracleCommand();
@@ -263,8 +262,7 @@ namespace BRILEVIO.Data.DataLayer
         {
             try
             {
-                NetworkCredential tmp = new NetworkCredential("", DBInfo.ConnectionString);
-                using (OracleConnection conn = new OracleConnection(tmp.Password))
+                using (OracleConnection conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand cmd = new OracleCommand();
@@ -326,8 +324,7 @@ namespace BRILEVIO.Data.DataLayer
 
             try
             {
-                NetworkCredential tmp = new NetworkCredential("", DBInfo.ConnectionString);
-                using (OracleConnection conn = new OracleConnection(tmp.Password))
+                using (OracleConnection conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
 
@@ -386,8 +383,7 @@ namespace BRILEVIO.Data.DataLayer
 
             try
             {
-                NetworkCredential tmp = new NetworkCredential("", DBInfo.ConnectionString);
-                using (OracleConnection conn = new OracleConnection(tmp.Password))
+                using (OracleConnection conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
 

@@ -264,7 +264,7 @@ namespace BRILEVIO.Data.DataLayer
                 BRILEVIONode node = GetNode();
                 if (node == null)
                 {
-                    BRILEVIONode node1 = GetNode();
+                    GetNode();
                 }
             }
 

@@ -23,11 +23,9 @@ namespace BRILEVIO.Data.DataLayer
             {
 
                 // The Password of a NetworkCredential built from a plain string returns that same
-                // string, so this holds the connection string itself. Every method here opens its
-                // own connection with it and disposes the connection on exit.
-                string passwordForLogin = new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password;
-
-                using (OracleConnection con = new OracleConnection(passwordForLogin))
+                // string, so the connection opens with the connection string itself. Every method
+                // here opens its own connection with it and disposes the connection on exit.
+                using (OracleConnection con = new OracleConnection(new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
                 {
                     con.Open();
 
@@ -94,9 +92,7 @@ namespace BRILEVIO.Data.DataLayer
             try
             {
 
-                string passwordForLogin = new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password;
-
-                using (OracleConnection con = new OracleConnection(passwordForLogin))
+                using (OracleConnection con = new OracleConnection(new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
                 {
                     con.Open();
 
@@ -171,8 +167,7 @@ namespace BRILEVIO.Data.DataLayer
             // Run Query, Pluck Out, Return
             try
             {
-                string passwordForLogin = new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password;
-                using (OracleConnection con = new OracleConnection(passwordForLogin))
+                using (OracleConnection con = new OracleConnection(new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
                 {
                     con.Open();
 
@@ -347,8 +342,7 @@ namespace BRILEVIO.Data.DataLayer
             // Run Query, Pluck Out, Return
             try
             {
-                string passwordForLogin = new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password;
-                using (OracleConnection con = new OracleConnection(passwordForLogin))
+                using (OracleConnection con = new OracleConnection(new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
                 {
                     con.Open();
 
@@ -516,8 +510,7 @@ namespace BRILEVIO.Data.DataLayer
             // Run Query, Pluck Out, Return
             try
             {
-                string passwordForLogin = new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password;
-                using (OracleConnection con = new OracleConnection(passwordForLogin))
+                using (OracleConnection con = new OracleConnection(new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
                 {
                     con.Open();
 
@@ -638,8 +631,7 @@ namespace BRILEVIO.Data.DataLayer
             // Run Query, Pluck Out, Return
             try
             {
-                string passwordForLogin = new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password;
-                using (OracleConnection con = new OracleConnection(passwordForLogin))
+                using (OracleConnection con = new OracleConnection(new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
                 {
                     con.Open();
 

@@ -21,9 +21,7 @@ namespace BRILEVIO.Data.DataLayer
 
             try
             {
-                string password = new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password;
-
-                using (OracleConnection connection = new OracleConnection(password))
+                using (OracleConnection connection = new OracleConnection(new System.Net.NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
                 {
                     connection.Open();
 

@@ -26,8 +26,7 @@ namespace BRILEVIO.Data.DataLayer
                 // The connection string is held in a NetworkCredential and read back through
                 // Password, so the SQL text opened below is whatever DBInfo.ConnectionString
                 // holds.
-                NetworkCredential dbInfo = new NetworkCredential("", DBInfo.ConnectionString);
-                using (OracleConnection newConnection = new OracleConnection(dbInfo.Password))
+                using (OracleConnection newConnection = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     newConnection.Open();
                     OracleCommand queryCommand = new OracleCommand();
@@ -371,8 +370,7 @@ namespace BRILEVIO.Data.DataLayer
                 // usage without a dose.
                 try
                 {
-                    NetworkCredential dbInfo = new NetworkCredential("", DBInfo.ConnectionString);
-                    using (OracleConnection newConnection = new OracleConnection(dbInfo.Password))
+                    using (OracleConnection newConnection = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                     {
                         newConnection.Open();
                         OracleCommand queryCommand = new OracleCommand();

@@ -32,8 +32,7 @@ namespace BRILEVIO.Data.DataLayer
       {
         // Password returns the connection string as a plain string, which is the form
         // OracleConnection takes.
-        var credentials = new NetworkCredential(string.Empty, DBInfo.ConnectionString);
-        using (OracleConnection cn = new OracleConnection(credentials.Password))
+        using (OracleConnection cn = new OracleConnection(new NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
         {
           cn.Open();
 
@@ -52,7 +51,7 @@ namespace BRILEVIO.Data.DataLayer
             // A null pharmacist is stored as a database NULL.
             cmd.Parameters.Add(new OracleParameter("approvingPharmacist", (object)approvingPharmacist ?? DBNull.Value));
             cmd.Parameters.Add(new OracleParameter("pharmacyCode", pharmacyCode));
-            int recAffected = cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
           }
         }
       }
@@ -69,8 +68,7 @@ namespace BRILEVIO.Data.DataLayer
     {
       try
       {
-        var credentials = new NetworkCredential(string.Empty, DBInfo.ConnectionString);
-        using (OracleConnection cn = new OracleConnection(credentials.Password))
+        using (OracleConnection cn = new OracleConnection(new NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
         {
           cn.Open();
 
@@ -93,8 +91,7 @@ namespace BRILEVIO.Data.DataLayer
     {
       try
       {
-        var credentials = new NetworkCredential(string.Empty, DBInfo.ConnectionString);
-        using (OracleConnection cn = new OracleConnection(credentials.Password))
+        using (OracleConnection cn = new OracleConnection(new NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
         {
           cn.Open();
 
@@ -121,8 +118,7 @@ namespace BRILEVIO.Data.DataLayer
 
       try
       {
-        var credentials = new NetworkCredential(string.Empty, DBInfo.ConnectionString);
-        using (OracleConnection cn = new OracleConnection(credentials.Password))
+        using (OracleConnection cn = new OracleConnection(new NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
         {
           cn.Open();
 
@@ -161,8 +157,7 @@ namespace BRILEVIO.Data.DataLayer
 
       try
       {
-        var credentials = new NetworkCredential(string.Empty, DBInfo.ConnectionString);
-        using (OracleConnection cn = new OracleConnection(credentials.Password))
+        using (OracleConnection cn = new OracleConnection(new NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
         {
           cn.Open();
 
@@ -214,8 +209,7 @@ namespace BRILEVIO.Data.DataLayer
 
       try
       {
-        var credentials = new NetworkCredential(string.Empty, DBInfo.ConnectionString);
-        using (OracleConnection cn = new OracleConnection(credentials.Password))
+        using (OracleConnection cn = new OracleConnection(new NetworkCredential(string.Empty, DBInfo.ConnectionString).Password))
         {
           cn.Open();
 

@@ -317,8 +317,7 @@ namespace BRILEVIO.Data.DataLayer
                     {
                         // AccessKey is read without a null check; a null value throws, goes to the
                         // catch, and ends the read with only the keys collected so far.
-                        int accessKey = OraDR.GetInt32(OraDR.GetOrdinal("AccessKey"));
-                        accessRights.Add(accessKey);
+                        accessRights.Add(OraDR.GetInt32(OraDR.GetOrdinal("AccessKey")));
                     }
 
                 }

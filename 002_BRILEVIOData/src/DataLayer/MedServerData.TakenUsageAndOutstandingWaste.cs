@@ -35,9 +35,8 @@ namespace BRILEVIO.Data.DataLayer
             try
             {
                 // The connection string is carried in the Password of a NetworkCredential and read
-                // back from it on the next line. The empty user name is never used.
-                var networkCreds = new System.Net.NetworkCredential("",DBInfo.ConnectionString);
-                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(networkCreds.Password))
+                // back from it here. The empty user name is never used.
+                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(new System.Net.NetworkCredential("",DBInfo.ConnectionString).Password))
                 {
                     oc2.Open();
                     Oracle.ManagedDataAccess.Client.OracleCommand cmd = new Oracle.ManagedDataAccess.Client.OracleCommand();
@@ -312,8 +311,7 @@ namespace BRILEVIO.Data.DataLayer
             try
             {
                 // As elsewhere, the connection string travels as the credential's Password.
-                var networkCreds = new System.Net.NetworkCredential("", DBInfo.ConnectionString);
-                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(networkCreds.Password))
+                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(new System.Net.NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     oc2.Open();
 
@@ -361,8 +359,7 @@ namespace BRILEVIO.Data.DataLayer
 
             try
             {
-                var networkCreds = new System.Net.NetworkCredential("", DBInfo.ConnectionString);
-                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(networkCreds.Password))
+                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(new System.Net.NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     oc2.Open();
 
@@ -404,8 +401,7 @@ namespace BRILEVIO.Data.DataLayer
 
             try
             {
-                var networkCreds = new System.Net.NetworkCredential("", DBInfo.ConnectionString);
-                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(networkCreds.Password))
+                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(new System.Net.NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     oc2.Open();
 
@@ -452,8 +448,7 @@ namespace BRILEVIO.Data.DataLayer
 
             try
             {
-                var networkCreds = new System.Net.NetworkCredential("", DBInfo.ConnectionString);
-                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(networkCreds.Password))
+                using (Oracle.ManagedDataAccess.Client.OracleConnection oc2 = new Oracle.ManagedDataAccess.Client.OracleConnection(new System.Net.NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     oc2.Open();
 

@@ -93,8 +93,7 @@ namespace BRILEVIO.Data.DataLayer
             {
                 // The connection string is passed through the credential's password slot and read
                 // back from Password. Using it as the connection string relies on that round trip.
-                NetworkCredential nc = new NetworkCredential("", DBInfo.ConnectionString);
-                using (OracleConnection conn = new OracleConnection(nc.Password))
+                using (OracleConnection conn = new OracleConnection(new NetworkCredential("", DBInfo.ConnectionString).Password))
                 {
                     conn.Open();
                     OracleCommand comm = new OracleCommand();

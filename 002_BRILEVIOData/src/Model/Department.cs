@@ -170,12 +170,10 @@ namespace BRILEVIO.Data.Model
     /// </summary>
     public DiscrepancyList GetDiscrepancies(DateTime startDate, DateTime endDate)
     {
-      DiscrepancyList list;
       var servData = new MedServerData();
-      list = servData.GetDepartmentDiscrepanciesForDateRange(departmentKey,
+      return servData.GetDepartmentDiscrepanciesForDateRange(departmentKey,
                                                              startDate,
                                                              endDate);
-      return list;
     }
 
     /// <summary>

@@ -151,8 +151,7 @@ namespace BRILEVIO.Data.Model
                 if (Facility.Instance.GetCurrentDepartment(false).TZName != TimeZone.CurrentTimeZone.StandardName)
                 {
                     TimeZoneInfo curTimeZone = TimeZoneInfo.FindSystemTimeZoneById(Facility.Instance.GetCurrentDepartment(false).TZName);
-                    DateTime istTime = TimeZoneInfo.ConvertTime(DateTime.Now, curTimeZone);
-                    event1.EventDate = istTime;
+                    event1.EventDate = TimeZoneInfo.ConvertTime(DateTime.Now, curTimeZone);
                 }
             }
             catch (Exception ex)

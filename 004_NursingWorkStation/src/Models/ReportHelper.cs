@@ -117,7 +117,6 @@ namespace NursingWorkStation.Models
         public List<ReportUsage> GetUsage(DateTime startdate, DateTime enddate, string usageType = "patient")
         {
             var result = new List<ReportUsage>();
-            var ms = MedServer.Instance;
             var brilevioFacility = Facility.Instance;
             var department = brilevioFacility.GetCurrentDepartment();
 

@@ -89,7 +89,6 @@ namespace NursingWorkStation.Util
         public override void WriteLine(string message)
         {
             m_Message.Append(message);
-            string msg = m_Message.ToString();
             // It seems that sometimes data binding calls Write() and WriteLine()
             // for one error message. This line prevents reporting such messages twice.
             m_Message.Length = 0;

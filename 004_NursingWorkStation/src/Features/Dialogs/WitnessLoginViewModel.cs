@@ -120,8 +120,7 @@ namespace NursingWorkStation.Features.Dialogs
             string witnessID = UserId.Value.Trim();
             // The password is trimmed and kept only as a SecurePassword. Later checks rebuild the
             // plain text from it when they need to compare it.
-            NetworkCredential nc = new NetworkCredential(string.Empty, SqlPassword.Value.Trim());
-            var securePassword = nc.SecurePassword;
+            var securePassword = new NetworkCredential(string.Empty, SqlPassword.Value.Trim()).SecurePassword;
 
             // IsNullOrWhiteSpace also covers the empty case, so an ID of only spaces is rejected.
             if ((string.IsNullOrEmpty(witnessID)) || (string.IsNullOrWhiteSpace(witnessID)))
@@ -213,7 +212,6 @@ namespace NursingWorkStation.Features.Dialogs
             if (!hasActiveDirectory)
             {
                 bool showPasswordChangeScreen = false; // Used to display the Change Password screen
-                string passwordEntered; // holds the password the user entered
                 string userPassword; // holds the password stored in the table
 
                 // user password as a temp password = force password change
@@ -256,8 +254,6 @@ namespace NursingWorkStation.Features.Dialogs
                         }
                     }
                 }
-                passwordEntered = new NetworkCredential(string.Empty, securePassword).Password;
-                userPassword = new NetworkCredential(string.Empty, witness.TempPassword).Password;
 
                 // The witness must complete the password change. Cancelling or failing it rejects
                 // the whole witness sign-in.

@@ -454,7 +454,7 @@ namespace NursingWorkStation.Features.Discrepancies
             if (SelectedDiscrepancy == null)
                 return;
             var vm = new PrevAccessViewModel(SelectedDiscrepancy);
-            bool result = CommonUIHelpers.ShowDialogWindow(vm, Resources.Previous_Accesses, Resources.Ok.ToUpper(), Resources.Cancel);
+            CommonUIHelpers.ShowDialogWindow(vm, Resources.Previous_Accesses, Resources.Ok.ToUpper(), Resources.Cancel);
             return;
         }
     }

@@ -147,7 +147,6 @@ namespace NursingWorkStation.Features.Reports
             var findControlsResult = reportViewer1.Controls.Find("WinRSViewer", true);
             if (findControlsResult != null && findControlsResult.Length > 0)
             {
-                int c = reportViewer1.VerticalScroll.Maximum;
 
                 m_vScroll = (ScrollableControl)findControlsResult[0];
                 vScrollBar1.Minimum = 0;

@@ -98,17 +98,15 @@ namespace NursingWorkStation.Features.Reports
             try
             {
                 var startDate = Convert.ToDateTime(SelectedStartDate.Value);
-                var startTime1 = SelectedStartTime.Value;
                 TimeSpan startTime;
                 // Input longer than six characters is cut to six before parsing. A failed
                 // TryParseExact throws, so the error is shown and the range check fails.
-                if (!TimeSpan.TryParseExact(GetLimitedValue(startTime1, 6), "hhmmss",
+                if (!TimeSpan.TryParseExact(GetLimitedValue(SelectedStartTime.Value, 6), "hhmmss",
                     CultureInfo.InvariantCulture, out startTime))
                     throw new FormatException();
                 var endDate = Convert.ToDateTime(SelectedEndDate.Value);
-                var endTime1 = SelectedEndTime.Value;
                 TimeSpan endTime;
-                if (!TimeSpan.TryParseExact(GetLimitedValue(endTime1, 6), "hhmmss",
+                if (!TimeSpan.TryParseExact(GetLimitedValue(SelectedEndTime.Value, 6), "hhmmss",
                     CultureInfo.InvariantCulture, out endTime))
                     throw new FormatException();
                 // The span covers the whole interval. For example, 1 Jan 00:00:00 to 2 Jan
@@ -161,7 +159,6 @@ namespace NursingWorkStation.Features.Reports
         /// </summary>
         public void GetSelectedEndDate()
         {
-            var provider = CultureInfo.InvariantCulture;
             var enteredDateFormat = Facility.Instance.GetCurrentDepartment().DateFormat;
             // Throws if the current text is not a date in the current culture.
             var currentDate = Convert.ToDateTime(SelectedEndDate.Value);
@@ -174,7 +171,6 @@ namespace NursingWorkStation.Features.Reports
         /// </summary>
         public void GetSelectedStartDate()
         {
-            var provider = CultureInfo.InvariantCulture;
             var enteredDateFormat = Facility.Instance.GetCurrentDepartment().DateFormat;
             var currentDate = Convert.ToDateTime(SelectedStartDate.Value);
             var result = new KeyboardText().GetDateInput(currentDate, BRILEVIOResources.Start_Date, BRILEVIOResources.Enter_Date, Facility.Instance.GetCurrentDepartment().DateFormat, ValidateStartDate);
@@ -210,7 +206,6 @@ namespace NursingWorkStation.Features.Reports
         /// </summary>
         public void GetSelectedEndTime()
         {
-            var provider = CultureInfo.InvariantCulture;
             var currentTime = SelectedEndTime.Value;
             // The numeric keypad caps entry at six digits, which matches the "hhmmss" parse in
             // Validate.
@@ -223,7 +218,6 @@ namespace NursingWorkStation.Features.Reports
         /// </summary>
         public void GetSelectedStartTime()
         {
-            var provider = CultureInfo.InvariantCulture;
             var currentTime = SelectedStartTime.Value;
             var result = new KeyboardText().GetKeyboardInput(KeyboardTypes.NumbersOnly, currentTime, BRILEVIOResources.Start_Time, 6, "");
             if (!result.WasCancelled) { SelectedStartTime.Value = result.EnteredText; }

@@ -22,8 +22,7 @@ namespace NursingWorkStation.Features.Shell
         {
             InitializeComponent();
 
-            var facility = Facility.Instance;
-            Department dept = facility.GetCurrentDepartment();
+            Department dept = Facility.Instance.GetCurrentDepartment();
 
             // A preconfigured workstation with a current department takes its timeout from that
             // department and otherwise from the facility. The 120 seconds set on the field is

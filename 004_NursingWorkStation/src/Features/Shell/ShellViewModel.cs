@@ -439,7 +439,6 @@ namespace NursingWorkStation.Features.Shell
                 {
                     var dateFormat = Facility.Instance.GetCurrentDepartment(false).DateFormat;
 
-                    System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.InvariantCulture;
                     DateTime start_date = Convert.ToDateTime(ReportParams.SelectedStartDate.Value);
                     DateTime end_date = Convert.ToDateTime(ReportParams.SelectedEndDate.Value);
 

@@ -16,7 +16,6 @@ namespace NursingWorkStation.Features.Users
         /// </summary>
         public ProfileListItem(BRILEVIO.Data.Model.UserProfile uProfile)
         {
-            var c = uProfile.UserProfileKey;
             UserProfileKey = uProfile.UserProfileKey;
             if (uProfile.ProfileDescription != null)
                 ProfileDescription = uProfile.ProfileDescription;

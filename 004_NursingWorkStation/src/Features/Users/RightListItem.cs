@@ -24,9 +24,7 @@ namespace NursingWorkStation.Features.Users
             if (right == null)
                 return;
            
-            var c = right.UserKey;
             UserKey = right.UserKey;
-            var b = right.AccessKey;
             AccessKey = right.AccessKey;
             if (right.AccessDescription != null)
             {
@@ -34,9 +32,7 @@ namespace NursingWorkStation.Features.Users
                 // stored. That call is skipped when the description is null.
                 AccessDescription = BelnoNorCultureInfo.Get(right.AccessDescription);
             }
-            var d = right.SequenceNumber;
             SequenceNumber = right.SequenceNumber;
-            var e = right.CustomerDefinedClassKey;
             CustomerDefinedClassKey = right.CustomerDefinedClassKey;
             if (right.ProductFilter != null)
             {

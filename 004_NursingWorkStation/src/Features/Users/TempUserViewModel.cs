@@ -135,9 +135,8 @@ namespace NursingWorkStation.Features.Users
             // 2.5. A failed parse leaves that part at 0.
             int hours = 0;
             double days = 0;
-            bool res = false;
-            res = Int32.TryParse(SelectedHours.Value.ToString(), out hours);
-            res = Double.TryParse( SelectedDays, out days);
+            Int32.TryParse(SelectedHours.Value.ToString(), out hours);
+            Double.TryParse( SelectedDays, out days);
             days = days + ((double) hours / 24);
 
              
