@@ -1,4 +1,4 @@
--- Stand-in for the MedServer database, written from the SQL in 002_BRILEVIOData: the tables,
+-- Stand-in for the MedServer database, written from the SQL in BRILEVIO.Data: the tables,
 -- sequences and view that the code names, each column typed as the code reads it (Oracle NUMBER
 -- -> numeric, VARCHAR2 and one-letter flags -> varchar, DATE -> timestamp(0)), plus the pieces
 -- that give Oracle's meaning where PostgreSQL differs. orafce (decode, nvl, to_date formats,
