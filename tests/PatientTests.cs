@@ -222,10 +222,12 @@ namespace NursingWorkStation.Tests {
 			ApplicationInfo dt = dept.GetMedOrderDTs(true).Single(a => a.ApplicationKey == 150);
 			Assert.Equal("DT4W", dt.NodeName);
 			Assert.Equal(10m, dt.SupplyList.Find(s => s.SupplyKey == 100).QuantityAtDT);
+			Assert.Equal("1 mL", dt.SupplyList.Find(s => s.SupplyKey == 100).SizeAndUnits);
 
 			ApplicationInfo forVisit = dept.GetMedOrderDTs(true, 100).Single(a => a.ApplicationKey == 150);
 			Assert.Equal(new[] { 100, 101, 102 }, forVisit.SupplyList.Select(s => s.SupplyKey).OrderBy(k => k));
 			Assert.Equal("Tylenol", forVisit.SupplyList.Find(s => s.SupplyKey == 101).TradeName);
+			Assert.Equal("1 tab", forVisit.SupplyList.Find(s => s.SupplyKey == 101).SizeAndUnits);
 		}
 
 		[Fact]

@@ -244,7 +244,7 @@ namespace BRILEVIO.Data.DataLayer
                         ordinal = reader.GetOrdinal("supplysize");
                         if (!reader.IsDBNull(ordinal))
                         {
-                            item.SizeUnits = reader.GetString(ordinal);
+                            item.Size = reader.GetString(ordinal);
                         }
                         ordinal = reader.GetOrdinal("supplysizeunits");
                         if (!reader.IsDBNull(ordinal))
@@ -315,7 +315,7 @@ namespace BRILEVIO.Data.DataLayer
                         ordinal = reader.GetOrdinal("supplysize");
                         if (!reader.IsDBNull(ordinal))
                         {
-                            item.SizeUnits = reader.GetString(ordinal);
+                            item.Size = reader.GetString(ordinal);
                         }
                         ordinal = reader.GetOrdinal("supplysizeunits");
                         if (!reader.IsDBNull(ordinal))
