@@ -93,7 +93,7 @@ CREATE TABLE dscrplog (
 CREATE TABLE physician (
   physiciankey numeric PRIMARY KEY, physicianfirstname varchar, physicianmiddlename varchar,
   physicianlastname varchar, physiciannamesuffix varchar, physiciannameprefix varchar,
-  physiciancode varchar, accesskey numeric);
+  physiciancode varchar);
 CREATE TABLE errorlog (
   errorlogkey numeric PRIMARY KEY, errorkey numeric, dtkey numeric, systemparm varchar,
   errorcodeparm varchar, errordate timestamp(0), userkey numeric);

@@ -406,28 +406,21 @@ namespace BRILEVIO.Data.DataLayer
                     // wins. With no row, the object is unchanged.
                     while (drphy.Read())
                     {
-                        int accessKey = drphy.GetInt32(drphy.GetOrdinal("AccessKey"));
-                        // Field values are copied only when the row's AccessKey is a defined
-                        // AccessRight value. Otherwise the physician object is left as it was. A
-                        // null AccessKey makes GetInt32 throw, and the exception is logged.
-                        if (Enum.IsDefined(typeof(AccessRight), accessKey))
-                        {
-                            int ord = drphy.GetOrdinal("PHYSICIANFIRSTNAME");
-                            if (!drphy.IsDBNull(ord))
-                                physician.PhysicianFirst = drphy.GetString(ord);
-                            ord = drphy.GetOrdinal("PHYSICIANMIDDLENAME");
-                            if (!drphy.IsDBNull(ord))
-                                physician.PhysicianMiddle = drphy.GetString(ord);
-                            ord = drphy.GetOrdinal("PHYSICIANLASTNAME");
-                            if (!drphy.IsDBNull(ord))
-                                physician.PhysicianLast = drphy.GetString(ord);
-                            ord = drphy.GetOrdinal("PHYSICIANNAMESUFFIX");
-                            if (!drphy.IsDBNull(ord))
-                                physician.PhysicianSuffix = drphy.GetString(ord);
-                            ord = drphy.GetOrdinal("PHYSICIANCODE");
-                            if (!drphy.IsDBNull(ord))
-                                physician.PhysicianCode = drphy.GetString(ord);
-                        }
+                        int ord = drphy.GetOrdinal("PHYSICIANFIRSTNAME");
+                        if (!drphy.IsDBNull(ord))
+                            physician.PhysicianFirst = drphy.GetString(ord);
+                        ord = drphy.GetOrdinal("PHYSICIANMIDDLENAME");
+                        if (!drphy.IsDBNull(ord))
+                            physician.PhysicianMiddle = drphy.GetString(ord);
+                        ord = drphy.GetOrdinal("PHYSICIANLASTNAME");
+                        if (!drphy.IsDBNull(ord))
+                            physician.PhysicianLast = drphy.GetString(ord);
+                        ord = drphy.GetOrdinal("PHYSICIANNAMESUFFIX");
+                        if (!drphy.IsDBNull(ord))
+                            physician.PhysicianSuffix = drphy.GetString(ord);
+                        ord = drphy.GetOrdinal("PHYSICIANCODE");
+                        if (!drphy.IsDBNull(ord))
+                            physician.PhysicianCode = drphy.GetString(ord);
                     }
                 }
             }
