@@ -64,7 +64,7 @@ namespace BRILEVIO.Data.DataLayer
       return pharmacyCheckKey;
     }
 
-    public void UpdateQueueOrder(int queueKey, int pharmacyCheckKey)
+    public bool UpdateQueueOrder(int queueKey, int pharmacyCheckKey)
     {
       try
       {
@@ -84,10 +84,12 @@ namespace BRILEVIO.Data.DataLayer
       catch (Exception ex)
       {
         Logging.Fatal(ex);
+        return false;
       }
+      return true;
     }
 
-    public void UpdateQueueOrderRange(int queueKey, decimal slidingRangeQuantity)
+    public bool UpdateQueueOrderRange(int queueKey, decimal slidingRangeQuantity)
     {
       try
       {
@@ -107,7 +109,9 @@ namespace BRILEVIO.Data.DataLayer
       catch (Exception ex)
       {
         Logging.Fatal(ex);
+        return false;
       }
+      return true;
     }
 
     public string GetDepartmentTimeZone(int departmentKey)

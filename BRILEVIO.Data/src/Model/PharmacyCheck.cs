@@ -69,18 +69,13 @@ namespace BRILEVIO.Data.Model
         public bool UpdateQueueOrder(int queueKey, int pharmacyCheckKey)
         {
             MedServerData md = new MedServerData();
-            md.UpdateQueueOrder(queueKey, pharmacyCheckKey);
-            
-            // Always true. Only an exception from the data layer signals failure.
-            return true;
+            return md.UpdateQueueOrder(queueKey, pharmacyCheckKey);
         }
 
         public bool UpdateQueueOrderRange(int queueKey, decimal slidingRangeQuantity)
         {
             MedServerData md = new MedServerData();
-            md.UpdateQueueOrderRange(queueKey, slidingRangeQuantity);
-
-            return true;
+            return md.UpdateQueueOrderRange(queueKey, slidingRangeQuantity);
         }
 
     }
