@@ -280,6 +280,8 @@ namespace BRILEVIO.Data.Model
             bool passwordSaved = false;
 
             passwordSaved = data.UpdateOldUserPassword(uv);
+            if (!passwordSaved)
+                return false;
 
             //item resetPassword does not matter for a new user and there is no password history check
 
@@ -394,6 +396,11 @@ namespace BRILEVIO.Data.Model
 
             //set to inactive first
             passwordSaved = data.UpdateOldUserPassword(uv);
+            if (!passwordSaved)
+            {
+                failMessage = Properties.Resources.Password_change_failed_;
+                return false;
+            }
 
             //assign it here too so we can use the new userkey
 
