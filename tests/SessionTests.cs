@@ -2,6 +2,7 @@ using System.Linq;
 using System.Net;
 using System.Security;
 using BRILEVIO.Data;
+using BRILEVIO.Data.ADLogic;
 using BRILEVIO.Data.Collections;
 using BRILEVIO.Data.Model;
 using BRILEVIO.Data.Properties;
@@ -73,6 +74,16 @@ namespace NursingWorkStation.Tests {
 			string message;
 			Assert.True(user.IsUserAssignedToDepartment(user.UserKey, Facility.Instance.GetCurrentDepartment(false).Key, out message));
 			Assert.Equal("0|t", MedServerFixture.Sql("select disableloginflag, lastlogindate is not null from users where userkey = 2"));
+		}
+
+		[Fact]
+		public void ADCredentialsSavedForOfflineLoginAreFoundAgainAndALoginWithoutUserNameIsRefused() {
+			System.IO.File.Delete(Common.ADEncryptOfflineFile);
+			ADLogicController.SaveOffline("adnurse", Secure(Password), "Nurses");
+
+			Assert.NotNull(ADLogicController.GetOfflineUser("adnurse", Secure(Password), "Nurses"));
+			Assert.Null(ADLogicController.GetOfflineUser("adnurse", Secure("wrong"), "Nurses"));
+			Assert.False(new ADServer().IsUserValid("localhost", "Nurses", null, Secure(Password), null, null));
 		}
 
 		[Fact]

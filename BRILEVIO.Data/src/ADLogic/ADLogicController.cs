@@ -24,7 +24,7 @@ namespace BRILEVIO.Data.ADLogic
         public static int DoesUserExist(String aDIPAddress, String groupName, String userName, SecureString password, String lookUpID)
         {
             bool isOfflineLookup = true;
-            if (userName.Trim().ToLower() == lookUpID.Trim().ToLower())
+            if (userName?.Trim().ToLower() == lookUpID?.Trim().ToLower())
                 isOfflineLookup = false;
             // validate parameters
             if (string.IsNullOrWhiteSpace(aDIPAddress))
@@ -88,9 +88,9 @@ namespace BRILEVIO.Data.ADLogic
                     }
                     // save username and password for offline lookup
                     if (!isOfflineLookup)
-                        SaveOffline(userName, password);
+                        SaveOffline(userName, password, groupName);
                     else
-                        SaveOffline(lookUpID, Common.ADOfflineDefaultUserPassword);
+                        SaveOffline(lookUpID, Common.ADOfflineDefaultUserPassword, groupName);
                     return (int)ADResult.ValidOffline;
                 }
                 if (adResult == ADResult.Unknown)
@@ -103,9 +103,9 @@ namespace BRILEVIO.Data.ADLogic
                     Logging.Info(nameof(ADLogicController), nameof(DoesUserExist), "ValidateUser ValidInGroup");
                     // save username and password for offline lookup
                     if (!isOfflineLookup)
-                        SaveOffline(userName, password);
+                        SaveOffline(userName, password, groupName);
                     else
-                        SaveOffline(lookUpID, Common.ADOfflineDefaultUserPassword);
+                        SaveOffline(lookUpID, Common.ADOfflineDefaultUserPassword, groupName);
                     return (int)ADResult.ValidInGroup;
                 }
                 Logging.Info(nameof(ADLogicController), nameof(DoesUserExist), "ValidateUser exit with valid status " + ((int)adResult).ToString());
@@ -213,7 +213,7 @@ namespace BRILEVIO.Data.ADLogic
             return null;
         }
 
-        public static bool SaveOffline(String unhashedUsername, SecureString unhashedPassword)
+        public static bool SaveOffline(String unhashedUsername, SecureString unhashedPassword, String groupName)
         {
             Logging.Info(nameof(ADLogicController), nameof(SaveOffline), "SaveEncryptedOffline enter");
             if (string.IsNullOrWhiteSpace(unhashedUsername))
@@ -231,6 +231,7 @@ namespace BRILEVIO.Data.ADLogic
             UserCredential user = new UserCredential();
             user.Username = unhashedUsername;
             user.Password = new NetworkCredential(string.Empty, encryptedPassword).Password;
+            user.ADGroup = groupName;
             user.LastLoginDate = DateTime.Now;
 
             var offlineUsers = GetOfflineUsers();
@@ -246,6 +247,7 @@ namespace BRILEVIO.Data.ADLogic
                     //only update password if it's not the default offline password
                     if ((new NetworkCredential(string.Empty, unhashedPassword).Password) != (new NetworkCredential(string.Empty, Common.ADOfflineDefaultUserPassword).Password))
                         userExist.Password = user.Password;
+                    userExist.ADGroup = user.ADGroup;
                     userExist.LastLoginDate = DateTime.Now;
                     break;
                 }

@@ -4,6 +4,8 @@ using System.DirectoryServices.AccountManagement;
 using System.DirectoryServices.Protocols;
 using System.Security;
 using System.Net;
+using System.Runtime.InteropServices;
+using System.Security.Authentication;
 
 namespace BRILEVIO.Data.ADLogic
 {
@@ -17,6 +19,8 @@ namespace BRILEVIO.Data.ADLogic
         public string Group { get { return group; } }
         private Exception adException;      // saves off active directory exception
         public Exception ADException { get { return adException; } }
+        // The directory's "user name or password is incorrect" (ERROR_LOGON_FAILURE as an HRESULT).
+        private const int LogonFailure = unchecked((int)0x8007052E);
 
         public Authentication(string domain, string username, SecureString password, string groupName = null, string lookUpID = null)
         {
@@ -102,6 +106,12 @@ namespace BRILEVIO.Data.ADLogic
                 adException = ex;
                 Logging.Error(nameof(Authentication), nameof(IsValid), ex.ToString());
             }
+            catch (Exception ex) when (ex is AuthenticationException || (ex as COMException)?.ErrorCode == LogonFailure)
+            {
+                result = ADResult.Invalid;
+                adException = ex;
+                Logging.Error(nameof(Authentication), nameof(IsValid), ex.ToString());
+            }
             catch (Exception ex)        // this catches timeouts
             {
                 result = ADResult.Offline;
@@ -122,7 +132,8 @@ namespace BRILEVIO.Data.ADLogic
                     try
                     {
                         adUser.SamAccountName = UserCredentials.LookupUserName;
-                        result = ADResult.Valid;
+                        // Stays Invalid when the search finds no such account.
+                        result = ADResult.Invalid;
                     }
                     catch (Exception)
                     {
@@ -162,6 +173,12 @@ namespace BRILEVIO.Data.ADLogic
             catch (LdapException ex)
             {
                 result = ADResult.Offline;
+                adException = ex;
+                Logging.Error(nameof(Authentication), nameof(LookUpOtherUser), ex.ToString());
+            }
+            catch (Exception ex) when (ex is AuthenticationException || (ex as COMException)?.ErrorCode == LogonFailure)
+            {
+                result = ADResult.Invalid;
                 adException = ex;
                 Logging.Error(nameof(Authentication), nameof(LookUpOtherUser), ex.ToString());
             }
