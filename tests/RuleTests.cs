@@ -106,6 +106,16 @@ namespace NursingWorkStation.Tests {
 			Assert.Equal("First Name must be between 1 and 30 characters long.", Assert.Single(firstName.Validate("").Errors).ErrorMessage);
 		}
 
+		[Fact]
+		public void TheLoginLibrarysKeyboardTellsItsCallerOfEachChangeToTheText() {
+			string changed = null;
+			var keyboard = new Raltavan.UI.Login.Keyboard.StandardKeyboardViewModel("User ID", "", "", 20, null, text => changed = text);
+
+			keyboard.Text.Value = "bnurse";
+
+			Assert.Equal("bnurse", changed);
+		}
+
 		[Theory]
 		[InlineData(EventStatus.Taken, "Dispensed")]
 		[InlineData(EventStatus.Login, "Unknown")]

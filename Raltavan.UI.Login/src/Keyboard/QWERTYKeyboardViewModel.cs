@@ -34,7 +34,7 @@ namespace Raltavan.UI.Login.Keyboard
             }
 
             WindowTitle = new UIObservable<string>(title);
-            Text = new UIObservable<string>(text);
+            Text = new UIObservable<string>(text, changeAction);
             Watermark = new UIObservable<string>(watermark);
             m_OriginalText = text;
             m_Validator = validator;
