@@ -67,6 +67,7 @@ namespace NursingWorkStation.Features.Patients
             if (e.AddedItems.Count > 0)
             {
                 var patientModel = (PatientListItemViewModel)e.AddedItems[0];
+                isPharmCheckCfg = BRILEVIO.Data.Model.BRILEVIONode.Instance.IsPharmacyCheckConfigured(patientModel.Patient.ActiveVisitKey);
                 EventAggregation.Publish(new PatientSelectedEvent(patientModel, true));
             }
             // Both order groups are reopened for each newly picked patient, even if they had been
@@ -80,8 +81,6 @@ namespace NursingWorkStation.Features.Patients
             if (e.AddedItems.Count > 0)
             {
                 var patientModel = (PatientListItemViewModel)e.AddedItems[0];
-                // This is set only when a patient is picked from the full list. Picking from the
-                // queue keeps the value from the last full-list pick.
                 isPharmCheckCfg = BRILEVIO.Data.Model.BRILEVIONode.Instance.IsPharmacyCheckConfigured(patientModel.Patient.ActiveVisitKey);
                 EventAggregation.Publish(new PatientSelectedEvent(patientModel, false));
             }
@@ -182,16 +181,15 @@ namespace NursingWorkStation.Features.Patients
                             {
                                 foreach (var medOrderModel in models)
                                 {
-                                    // Only group members selected in this list are deselected.
-                                    // Members selected in the other list are returned by
-                                    // ExclusiveOrdersToDeselect but left as they are.
-                                    if (PatientMedOrdersUnScheduled.SelectedItems.Contains(medOrderModel))
+                                    // Group members are deselected in whichever list has them selected.
+                                    if (PatientMedOrdersUnScheduled.SelectedItems.Contains(medOrderModel) || PatientMedOrdersScheduled.SelectedItems.Contains(medOrderModel))
                                     {
                                         if (medOrderModel.QueueKey.HasValue)
                                         {
                                             EventAggregation.Publish(new PatientMedOrderDeSelectEvent(medOrderModel)); // passes model to event aggregator
                                         }
                                         PatientMedOrdersUnScheduled.SelectedItems.Remove(medOrderModel);
+                                        PatientMedOrdersScheduled.SelectedItems.Remove(medOrderModel);
                                         // This message is shown once for each associated order
                                         // that is deselected.
                                         MsgBox.Show("This order is part of an exclusive order. Associated order has been deSelected", "Exclusive Order", MessageBoxButton.OK, ColorAccent.Error);
@@ -250,13 +248,12 @@ namespace NursingWorkStation.Features.Patients
                                         OpenPharmacyCheckWindowForDataModel(orderModel1.MedOrder.OrderSupplies[0], orderModel1.PatientKey, orderModel1);
                                     }));
                             }
-                            // Returns from the whole handler, not only this pass. Orders later in
-                            // the joined list are not visited once an order that already has a
-                            // queue key is reached.
+                            // An order that already has a queue key is not published again; the
+                            // rest of the joined list still is.
                             if (orderModel1.QueueKey.HasValue)// booked <== model will not have this set and not be published 
                             {
                                 orderSelectionInProgess = false;
-                                return;
+                                continue;
                             }
                             EventAggregation.Publish(new PatientMedOrderSelectEvent(orderModel1)); // passes model to event aggregator
                         }
@@ -401,13 +398,14 @@ namespace NursingWorkStation.Features.Patients
                             {
                                 foreach (var medOrderModel in models)
                                 {
-                                    if (PatientMedOrdersScheduled.SelectedItems.Contains(medOrderModel))
+                                    if (PatientMedOrdersScheduled.SelectedItems.Contains(medOrderModel) || PatientMedOrdersUnScheduled.SelectedItems.Contains(medOrderModel))
                                     {
                                         if (medOrderModel.QueueKey.HasValue)
                                         {
                                             EventAggregation.Publish(new PatientMedOrderDeSelectEvent(medOrderModel)); // passes model to event aggregator
                                         }
                                         PatientMedOrdersScheduled.SelectedItems.Remove(medOrderModel);
+                                        PatientMedOrdersUnScheduled.SelectedItems.Remove(medOrderModel);
                                         MsgBox.Show("This order is part of an exclusive order. Associated order has been deSelected", "Exclusive Order", MessageBoxButton.OK, ColorAccent.Error);
                                     }
                                 }
@@ -469,7 +467,7 @@ namespace NursingWorkStation.Features.Patients
                             if (orderModel1.QueueKey.HasValue)// booked <== model will not have this set and not be published 
                             {
                                 orderSelectionInProgess = false;
-                                return;
+                                continue;
                             }
                             EventAggregation.Publish(new PatientMedOrderSelectEvent(orderModel1)); // passes model to event aggregator
                         }
