@@ -520,9 +520,7 @@ namespace NursingWorkStation.Features.Users
             bool success = false;
             if (Int32.TryParse(SelectedUserKey.Value, out userKey))
             {
-                // This sends the list item's current expiration, not the edited text in
-                // SelectedExpirationDate, while the local update below parses the edited text.
-                success = BRILEVIONode.Instance.LoggedInUser.ChangeExpiration(userKey, SelectedUserListItem.UserExpirationDate);
+                success = BRILEVIONode.Instance.LoggedInUser.ChangeExpiration(userKey, DateTime.ParseExact(SelectedExpirationDate.Value, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None));
                 if (!success)
                 {
                     MsgBox.Show(Properties.Resources.Unable_to_save_changes, Properties.Resources.User_Maintenance, MessageBoxButton.OK, ColorAccent.Warning, "");
@@ -622,8 +620,7 @@ namespace NursingWorkStation.Features.Users
                     }
 
                     // A thrown update is logged and leaves success false. The expiration step
-                    // below still runs and can overwrite success, so a temp user can report
-                    // success even though the data update failed.
+                    // below still runs, and success stays false if either step failed.
                     try
                     {
                         success = BRILEVIONode.Instance.LoggedInUser.UpdateUserData(SelectedUserDetail, originalUserProfileKey);
@@ -640,7 +637,7 @@ namespace NursingWorkStation.Features.Users
                             if (IsTempUser.Value)
                                 success = BRILEVIONode.Instance.LoggedInUser.ChangeExpiration(userKey,
                                     DateTime.ParseExact(SelectedExpirationDate.Value, dateFormat, CultureInfo.InvariantCulture)
-                                );
+                                ) && success;
                         }
                     }
                     catch(Exception e)
