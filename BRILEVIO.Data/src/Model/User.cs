@@ -263,7 +263,8 @@ namespace BRILEVIO.Data.Model
 
             int defaultPw = data.GetUserPin(resetUserKey);
 
-            data.ResetOtherUser(resetUserKey, defaultPw);
+            if (!data.ResetOtherUser(resetUserKey, defaultPw))
+                return false;
             UserValidation uv = new UserValidation()
             {
                 userKey = resetUserKey,
